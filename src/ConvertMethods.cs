@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Forms;
 
-using Thermofisher.Foundation.Netcdf;
+using ThermoFisher.Foundation.NetCDF;
 using ThermoFisher.Foundation.Lap;
 using ThermoFisher.Foundation.Mlap;
 
@@ -97,6 +97,35 @@ namespace LibraryManager
             AutoMassToAndi = 17,     // Convert a TSQ library to an ANDI library
             AutoMassToMasslab = 18,     // Convert a TSQ library to a MassLab library
             AutoMassToNist = 19      // Convert a TSQ library to a NIST library
+        }
+
+            /// <summary>
+            /// How the conversion status dialog handles a message (see SendMessageToControls).
+            /// </summary>
+            public enum StatusType
+            {
+            PROGRESSBAR = 0,    // Progress label and bar
+            LISTBOX = 1,        // Replaces the list while the run is going, then appends
+            LISTBOXCLEAR = 2,   // Clears the list
+            LISTBOXAPPEND = 3,  // Appends a line
+            RESET = 4           // Turns Cancel into Dismiss
+        }
+
+            public enum Percentage
+            {
+            NONE = -1,          // No percentage given
+            FULL = 100          // The progress bar is full
+        }
+
+            public enum list_base_type
+            {
+            LIST_TEXT = 4       // Same as StatusType.RESET
+        }
+
+            public enum msmslab_iostatus_type
+            {
+            MSMSLAB_IOSTATUS_READ = 0,      // Open a MassLab library to read
+            MSMSLAB_IOSTATUS_READWRITE = 1  // Open a MassLab library to append
         }
 
         /// <summary>

@@ -413,6 +413,10 @@ namespace LibraryManager
 
         private void LibraryManager_Shown(object sender, EventArgs e)
         {
+            if (m_bCFR21_PART_11)
+            {
+                ShowDatasetDialog();
+            }
             this.InitNistList();
         }
 
@@ -957,7 +961,7 @@ namespace LibraryManager
                     description.Append(txtTargetLib.Text);
                     if (!String.IsNullOrEmpty(txtTargetTitile.Text))
                     {
-                        description.Append("with titile");
+                        description.Append(" with title ");
                         description.Append(txtTargetTitile.Text);
                     }
                     LibraryManagerHelper.DoLogEvent(m_sApplicationName, "Library Manager created library : ", 
@@ -1323,7 +1327,7 @@ namespace LibraryManager
                 arr[4] = user;
 
                 //edit 2 target
-                user.sItemChanged = " Edit: Target library details / Process entries";
+                user.sItemChanged = "Edit: Target library details / Title";
                 user.sData = txtTargetTitile.Text;
                 user.sType = "Edit ";
                 arr[5] = user;
@@ -1331,7 +1335,7 @@ namespace LibraryManager
 
                 //CheckBox 1
                 user.sItemChanged = "Check box: Add the library to the NIST software for use with Xcalibur";
-                if (chiInstallNist.Checked)
+                if (!chiInstallNist.Checked)
                 {
                     user.sData = "NO";
                 }
@@ -1345,7 +1349,7 @@ namespace LibraryManager
 
                 //radioButton 1
                 user.sItemChanged = "Radio button: Options / Create/Replace";
-                if (rdButtonCreate.Checked)
+                if (!rdButtonCreate.Checked)
                 {
                     user.sData = "NO";
                 }
@@ -1359,7 +1363,7 @@ namespace LibraryManager
 
                 //radioButton 2
                 user.sItemChanged = "Radio button: Options / Append";
-                if (rdButtonAppend.Checked)
+                if (!rdButtonAppend.Checked)
                 {
                     user.sData = "NO";
                 }
@@ -1373,7 +1377,7 @@ namespace LibraryManager
 
                 //checkbox (replicate entries)
                 user.sItemChanged = "Check box: Include replicate entries from the NIST library in the target library";
-                if (chkReplicate.Checked)
+                if (!chkReplicate.Checked)
                 {
                     user.sData = "NO";
                 }

@@ -227,6 +227,14 @@ namespace LibraryManager
             return librName;
         }
 
+        /// <summary>
+        /// The full path of the folder that RemoveLibrary was last asked to remove.
+        /// </summary>
+        public string FullFileName
+        {
+            get { return m_sFullFileName; }
+        }
+
         //This property returns the default Nist path
         public string NISTPATH
         {
@@ -299,7 +307,7 @@ namespace LibraryManager
             if(Directory.Exists(targetFolderName))
             { 
                 //Update Startup.ini
-                if (!UpdateStartUpFile(targetFolderName,m_Add))
+                if (!UpdateStartUpFile(folderName,m_Add))
                 {
                     return LibraryManagerRespource.IDS_STARTUP_INI;
                 }
@@ -335,7 +343,7 @@ namespace LibraryManager
                 return LibraryManagerRespource.IDS_ALIAS_MSD;
             }
 
-            if (!UpdateStartUpFile(targetFolderName,m_Add))
+            if (!UpdateStartUpFile(folderName,m_Add))
             {
                 return LibraryManagerRespource.IDS_STARTUP_INI;
             }
@@ -577,8 +585,9 @@ namespace LibraryManager
                 CommonUtils.CleanUpChannels(ChannelName);
             }
 
-            IpcClientChannel ipcChannel = new IpcClientChannel(ChannelName, null);
-            ChannelServices.RegisterChannel(ipcChannel, true);
+            // Mono needs an explicit sink provider and refuses a secured IPC channel.
+            IpcClientChannel ipcChannel = new IpcClientChannel(ChannelName, new BinaryClientFormatterSinkProvider());
+            ChannelServices.RegisterChannel(ipcChannel, false);
 
             remoteObject = (IFinssRemotableObject)System.Activator.GetObject(
                  typeof(IFinssRemotableObject), @"ipc://Daltelix/SecurityService.rem");

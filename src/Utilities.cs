@@ -47,6 +47,14 @@ namespace LibraryManager
         private static RECLOC[] rep_locs = new RECLOC[MAX_NUM_REPLICATES];
         private System.Windows.Forms.Form m_Form;
 
+        /// <summary>
+        /// File kinds passed as the mode of InitializeANDI; ANDI opens the file for writing.
+        /// </summary>
+        public enum FileType
+        {
+            ANDI = 1
+        }
+
         #endregion
 
         #region Accessor Methods
@@ -72,7 +80,7 @@ namespace LibraryManager
             // Return codes: -2 means the target directory already exists (ToNist), -1 means the
             // target file exists or creation failed, and 1 means success.
             var status = -1;
-            if (direction == ConvertMethods.Direction.ToNist)
+            if (direction.ToString().EndsWith("ToNist", StringComparison.Ordinal))
             {
                 if (System.IO.Directory.Exists(name))
                 {

@@ -6,7 +6,7 @@ using NISTMSCL2;
 using ThermoFisher.Foundation.Configuration;
 using ThermoFisher.Foundation.Lap;
 using ThermoFisher.Foundation.Mlap;
-using ThermoFisher.Foundation.Netcdf;
+using ThermoFisher.Foundation.NetCDF;
 
 namespace LibraryManager.Classes
 {
@@ -354,7 +354,7 @@ namespace LibraryManager.Classes
 				{
 					convert = false;
 				}
-				else if (!Convert.ToBoolean(Utilities.ReadFinniganEntry(sourceFile, ref sourceFileIndex, ref sourceFileEntryRecord, ref iLibEntry)))
+				else if (!Convert.ToBoolean(Utilities.ReadDaltelixEntry(sourceFile, ref sourceFileIndex, ref sourceFileEntryRecord, ref iLibEntry)))
 				{
 					convert = false;
 				}

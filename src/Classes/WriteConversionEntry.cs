@@ -975,8 +975,8 @@ namespace LibraryManager.Classes
                               (float)mass;
                     maxpeak = Math.Max(sqabund,maxpeak);
                     MIList mi = new MIList();
-                    mi.Mass = (float)mass;
-                    mi.Intens = (float)abund;
+                    mi.Mass = (int)mass;
+                    mi.Intens = (int)abund;
                     mylist.Add(mi);
                 }
 
