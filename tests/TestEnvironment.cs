@@ -148,7 +148,6 @@ namespace LibraryManager.Tests
     /// </summary>
     public sealed class SecurityServiceProcess : IDisposable
     {
-        private const string Socket = "/tmp/Daltelix";
         private readonly Process process;
 
         public SecurityServiceProcess()
@@ -166,7 +165,6 @@ namespace LibraryManager.Tests
         {
             Process.Start("kill", process.Id.ToString()).WaitForExit();
             process.WaitForExit();
-            File.Delete(Socket);
         }
     }
 }
