@@ -30,6 +30,8 @@ namespace LibraryManager.Tests
             File.WriteAllText(Path.Combine(windowsFolder, "win.ini"), "[NISTMS]\nWorkDir32=" + NistPath + "\n");
             Environment.SetEnvironmentVariable("WINDIR", windowsFolder);
             Environment.SetEnvironmentVariable("AUDIT_FOLDER", AuditFolder);
+            Directory.CreateDirectory(AuditFolder);
+            File.WriteAllLines(Path.Combine(AuditFolder, "studies.txt"), new[] { "Study A" });
         }
 
         public string Root { get; private set; }
@@ -90,13 +92,13 @@ namespace LibraryManager.Tests
     /// </summary>
     public static class Ui
     {
-        public static void WhenShown<T>(Action<T> action) where T : Form
+        public static void WhenShown<T>(Action<T> action, Func<T, bool> match = null) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
                 if (form != null)
                 {
                     timer.Stop();
@@ -105,6 +107,47 @@ namespace LibraryManager.Tests
                 }
             };
             timer.Start();
+        }
+
+        /// <summary>
+        /// Closes the next message box once it is shown and hands its text to the action.
+        /// </summary>
+        public static void WhenMessage(Action<string> action)
+        {
+            WhenShown<Form>(box =>
+            {
+                string text = Field<string>(box, "msgbox_text");
+                box.Close();
+                action(text);
+            }, form => form.GetType().Name == "MessageBoxForm");
+        }
+
+        /// <summary>
+        /// Opens the main window as Main does, takes the first study in the study dialog, runs the
+        /// work once the main window is shown and closes it afterwards.
+        /// </summary>
+        public static FormLibraryManager RunMainWindow(Action<FormLibraryManager> work)
+        {
+            FormLibraryManager window = new FormLibraryManager();
+            WhenShown<FormDataSetListDialog>(dialog =>
+            {
+                Field<ListBox>(dialog, "lstDataSet").SelectedIndex = 0;
+                Call(dialog, "lstDataSet_Click", dialog, EventArgs.Empty);
+                Call(dialog, "btnOk_Click", dialog, EventArgs.Empty);
+                WhenShown<FormLibraryManager>(main =>
+                {
+                    try
+                    {
+                        work(main);
+                    }
+                    finally
+                    {
+                        main.Close();
+                    }
+                });
+            });
+            Application.Run(window);
+            return window;
         }
 
         /// <summary>
