@@ -142,7 +142,10 @@ namespace LibraryManager.Tests
                     }
                     finally
                     {
-                        main.Close();
+                        if (!main.IsDisposed)
+                        {
+                            main.Close();
+                        }
                     }
                 });
             });
