@@ -201,13 +201,13 @@ namespace LibraryManager
         /// <returns> >Zero  if all OK</returns>
         public int ReadDataArrays(long start, long end)
         {
-            if (imass != null && imass.Length > 0 && VarGet("mass_values", ref imass, start, end) == TRUE)
+            if (imass != null && imass.Length > 0 && VarGet("mass_values", ref imass, start, end) == FALSE)
             {
-                return TRUE;
+                return FALSE;
             }
-            if (smass != null && smass.Length > 0 && VarGet("mass_values", ref smass, start, end) == TRUE)
+            if (smass != null && smass.Length > 0 && VarGet("mass_values", ref smass, start, end) == FALSE)
             {
-                return TRUE;
+                return FALSE;
             }
             if (iintensity != null && iintensity.Length > 0 && VarGet("intensity_values", ref iintensity, start, end) == TRUE)
             {
@@ -402,7 +402,7 @@ namespace LibraryManager
             }
 
             // Read in the data arrays
-            if (ReadDataArrays(start_point, dsh.Points) == FALSE)
+            if (ReadDataArrays(dsh.ScanIndex, dsh.Points) == FALSE)
             {
                 if (start_point != 0)
                 {

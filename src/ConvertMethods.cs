@@ -169,10 +169,10 @@ namespace LibraryManager
              * Read the ANDI file
              ********************************************/
             
-            totalEntries = cp.LastEntry - cp.FirstEntry + 1;
+            totalEntries = cp.LastEntry;
 
-            // totalEntries is passed by ref and replaced with the count that InitializeANDI
-            // reports. The requested range is only a starting value.
+            // totalEntries is passed by ref. A LastEntry of 0 or 1 is replaced with the count
+            // that InitializeANDI reports; a larger one is kept as the last entry to read.
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
@@ -182,8 +182,7 @@ namespace LibraryManager
                 return CONVERT_ERROR;
             }
 
-            // From here on, the loop's last-entry test stops at the count the ANDI file reported,
-            // not at the caller's LastEntry. This also changes cp for the caller.
+            // This also changes cp for the caller.
             cp.LastEntry = totalEntries;
 
             // Only CopyLibrary appends to an existing ICIS library. Every other action mode
@@ -361,7 +360,6 @@ namespace LibraryManager
             String str;                    /** A text string */
             int count;                     /** Number of entries converted */
             int retCode;                   /* Operation status */
-            long startEntry;               /* ID number of the first library entry converted*/
             long endEntry;                 /* ID number of the last library entry converted */
             float percent;                 /** Percent of the conversion completed */
             bool operationAborted = false;
@@ -375,12 +373,11 @@ namespace LibraryManager
             // reported.
             utilities.AddListString(0, string.Empty, 0);
 
-            startEntry = cp.FirstEntry;
             endEntry = cp.LastEntry;
 
-            // endEntry and startEntry are longs cast to int here. totalEntries is then replaced by
-            // InitializeANDI below.
-            totalEntries = (int)endEntry - (int)startEntry + 1;
+            // endEntry is a long cast to int here. As in ConvertFromAndiToIcis, InitializeANDI
+            // replaces a value of 0 or 1 with the file's count.
+            totalEntries = (int)endEntry;
 
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
             {
@@ -576,9 +573,9 @@ namespace LibraryManager
             int icisEntries = header.Entries;
             if (cp.FirstEntry == 0 && cp.LastEntry == 0)
             {
-                // Unlike the other routines, this keeps FirstEntry at 0 and writes the clamped
-                // bounds back into cp, so the caller sees them.
-                cp.FirstEntry = 0;
+                // This writes the defaulted and clamped bounds back into cp, so the caller sees
+                // them.
+                cp.FirstEntry = 1;
                 cp.LastEntry = icisEntries;
             }
 
@@ -587,8 +584,7 @@ namespace LibraryManager
                 cp.LastEntry = icisEntries;
             }
 
-            // With FirstEntry 0, the total counts one more than the entries that exist. Progress
-            // percentages are computed against this value.
+            // Progress percentages are computed against this value.
             totalEntries = cp.LastEntry - cp.FirstEntry + 1;
 
 
@@ -619,8 +615,6 @@ namespace LibraryManager
             count = 0;
             error = 0;
             statusDivision = GetStatusDivision(totalEntries);
-            // The start is not remapped from 0 to 1 here. Entry 0 passes the range guard and is
-            // handed to ReadDaltelixEntry.
             int entry = cp.FirstEntry;
             error = 0;
             loopingControl = true;
@@ -640,7 +634,7 @@ namespace LibraryManager
                         loopingControl = false;
                     }
                     /** Write entry into an ANDI library */
-                    else if ((goodEntry = Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromIcis(andiFile, indx, lapData, entry))) == true)
+                    else if ((goodEntry = Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromIcis(andiFile, indx, lapData, count))) == true)
                     {
                         ++count;
                     }
@@ -1019,7 +1013,7 @@ namespace LibraryManager
                      * Write the masslab entry into an andi file
                      ********************************************/
 
-                    else if (Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromMasslab(andiFile, data, entry)) == true)
+                    else if (Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromMasslab(andiFile, data, count)) == true)
                     {
                         count++;
                     }
