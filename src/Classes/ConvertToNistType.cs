@@ -76,9 +76,9 @@ namespace LibraryManager.Classes
 			int first = cp.FirstEntry;
 			int last =  cp.LastEntry;
 
-			// Only a first guess: InitializeANDI takes this by ref and may replace it with the
-			// file's own count.
-			totalActiveEntries = last - first + 1;
+			// InitializeANDI takes this by ref and replaces a last entry of 0 or 1 with the file's
+			// own count; a larger one is kept as the last entry to read.
+			totalActiveEntries = last;
 
 			//Open the ANDI library
 			sourceFile = Utilities.InitializeANDI(cp.SourceFile, ref totalActiveEntries, READLIBRARY);
@@ -89,8 +89,8 @@ namespace LibraryManager.Classes
 				return CONVERT_ERROR;
 			}
 
-			// LastEntry becomes the count reported by the ANDI file, though the loop still ends at
-			// the local last.
+			// LastEntry becomes that count or last entry, though the loop still ends at the local
+			// last.
 			cp.LastEntry = totalActiveEntries;
 
 			//Add the source to the target library if selected

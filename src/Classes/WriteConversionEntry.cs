@@ -294,10 +294,11 @@ namespace LibraryManager.Classes
                     {
                         NISTMSCL2.RECLOC lfL = pio.aux_data.rep_locs[index];
                         Utilities.ReadNISTEntry(ref pio, lfL);
-                        WriteAndiEntryFromNist(cdffile, ref pio, ref entryNumber, 0);
-                        // The caller's entryNumber advances once for each replicate written, so
-                        // the next primary entry gets a number after all of its replicates.
+                        // The caller's entryNumber advances once for each replicate before it is
+                        // written, so each replicate follows its primary entry and the next
+                        // primary entry gets a number after all of its replicates.
                         entryNumber = entryNumber + 1;
+                        WriteAndiEntryFromNist(cdffile, ref pio, ref entryNumber, 0);
                     }
                 }
             }

@@ -1,7 +1,11 @@
 // Stand-in for the NIST mass spectral search library (NISTMSCL2). A NIST library is a folder
 // holding one text data file of this stand-in's own design, library.txt: a first line
-// "type<TAB>n" (1 main, 2 user, 4 replicate library), then one line per spectrum.
+// "type<TAB>n" (1 main, 2 user, 4 replicate library), then one line per spectrum, record 1 first:
+// "name<TAB>formula<TAB>CAS number<TAB>molecular weight<TAB>mass:abundance mass:abundance ...".
+// A spectrum's location is (opened library number, from 1) * 1000000 + record number.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -107,9 +111,129 @@ namespace NISTMSCL2
             return File.ReadAllLines(NistLibraryFile.DataFile(libraryPath)).Length - 1;
         }
 
+        // The libraries opened by HITLIST_SEARCH: folder, the caller's type for it, its records.
+        private List<string> openedPaths = new List<string>();
+        private List<int> openedTypes = new List<int>();
+        private List<string[]> openedRecords = new List<string[]>();
+        // Spectra added by NISTMS_SEARCH_LIB, written to the user library by NO_MISTRES_HITS.
+        private List<string> added = new List<string>();
+
         public void nistms_search(MSSEARCH_TYPE type)
         {
-            error_code = -1;
+            switch (type)
+            {
+                case MSSEARCH_TYPE.HITLIST_SEARCH:
+                    Open();
+                    break;
+                case MSSEARCH_TYPE.NISTMS_SEARCH_LIB:
+                    error_code = UserLibrary() < 0 ? -1 : 0;
+                    if (error_code == 0)
+                    {
+                        added.Add(NistLibraryFile.FormatRecord(aux_data, userms));
+                    }
+                    break;
+                case MSSEARCH_TYPE.NO_MISTRES_HITS:
+                    if (added.Count > 0 && UserLibrary() >= 0)
+                    {
+                        File.AppendAllLines(NistLibraryFile.DataFile(openedPaths[UserLibrary()]), added);
+                    }
+                    Close();
+                    break;
+                case MSSEARCH_TYPE.MSSEARCH_DIRECT_TO_FILE:
+                    // string_in is an entry number of the first opened library, from 1.
+                    int number;
+                    bool found = Int32.TryParse(string_in, NumberStyles.Integer, CultureInfo.CurrentCulture, out number)
+                        && openedRecords.Count > 0 && number >= 1 && number <= openedRecords[0].Length;
+                    output_spec_loc = new RECLOC { loc = found ? Location(0, number) : 0 };
+                    break;
+                case MSSEARCH_TYPE.GET_SPECTRUM:
+                    GetSpectrum();
+                    break;
+                case MSSEARCH_TYPE.MSSEARCH_FINISHED:
+                    Close();
+                    break;
+            }
+        }
+
+        private const int RecordsPerLibrary = 1000000;
+
+        private static int Location(int library, int record)
+        {
+            return (library + 1) * RecordsPerLibrary + record;
+        }
+
+        private void Open()
+        {
+            Close();
+            string[] paths = (lib_paths ?? String.Empty).Split('\r');
+            for (int i = 0; i < num_libs; i++)
+            {
+                if (i >= paths.Length || NistLibraryFile.ReadType(paths[i]) == 0)
+                {
+                    Close();
+                    error_code = -1;
+                    return;
+                }
+                openedPaths.Add(paths[i]);
+                openedTypes.Add(lib_types[i]);
+                openedRecords.Add(File.ReadAllLines(NistLibraryFile.DataFile(paths[i])).Skip(1).ToArray());
+            }
+            error_code = 0;
+        }
+
+        private void Close()
+        {
+            openedPaths.Clear();
+            openedTypes.Clear();
+            openedRecords.Clear();
+            added.Clear();
+        }
+
+        /// <summary>
+        /// The opened library that spectra are added to (the first opened as a user library), -1
+        /// when there is none.
+        /// </summary>
+        private int UserLibrary()
+        {
+            return openedTypes.IndexOf(2);
+        }
+
+        private void GetSpectrum()
+        {
+            int library = input_spec_loc.loc / RecordsPerLibrary - 1;
+            int record = input_spec_loc.loc % RecordsPerLibrary;
+            string[] fields = library >= 0 && library < openedRecords.Count && record >= 1 && record <= openedRecords[library].Length
+                ? openedRecords[library][record - 1].Split('\t') : new string[0];
+            if (fields.Length != 5)
+            {
+                error_code = -1;
+                return;
+            }
+            aux_data.name = fields[0];
+            aux_data.formula = fields[1];
+            aux_data.casno = Int32.Parse(fields[2], CultureInfo.InvariantCulture);
+            aux_data.mw = UInt32.Parse(fields[3], CultureInfo.InvariantCulture);
+            aux_data.num_synonyms = 0;
+            string[] peaks = fields[4].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            libms.num_peaks = (uint)Math.Min(peaks.Length, libms.mass.Length);
+            for (int i = 0; i < libms.num_peaks; i++)
+            {
+                string[] pair = peaks[i].Split(':');
+                libms.mass[i] = UInt32.Parse(pair[0], CultureInfo.InvariantCulture);
+                libms.abund[i] = UInt32.Parse(pair[1], CultureInfo.InvariantCulture);
+            }
+
+            // The replicate library's spectra of the same compound; the rest stay loc 0.
+            int replicates = openedTypes.IndexOf(4);
+            int slot = 0;
+            for (int i = 0; replicates >= 0 && i < openedRecords[replicates].Length && slot < aux_data.num_rep_locs; i++)
+            {
+                if (openedRecords[replicates][i].Split('\t')[0] == aux_data.name)
+                {
+                    aux_data.rep_locs[slot++] = new RECLOC { loc = Location(replicates, i + 1) };
+                }
+            }
+            error_code = 0;
         }
     }
 
@@ -123,6 +247,14 @@ namespace NISTMSCL2
         public static string DataFile(string folder)
         {
             return Path.Combine(folder, "library.txt");
+        }
+
+        public static string FormatRecord(AUX_DATA aux, MASS_SPECTRUM ms)
+        {
+            IEnumerable<string> peaks = Enumerable.Range(0, (int)ms.num_peaks)
+                .Select(i => ms.mass[i].ToString(CultureInfo.InvariantCulture) + ":" + ms.abund[i].ToString(CultureInfo.InvariantCulture));
+            return String.Join("\t", aux.name, aux.formula, aux.casno.ToString(CultureInfo.InvariantCulture),
+                aux.mw.ToString(CultureInfo.InvariantCulture), String.Join(" ", peaks));
         }
 
         public static int ReadType(string folder)
