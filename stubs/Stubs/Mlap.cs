@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using static Stubs.StandInText;
 
 namespace ThermoFisher.Foundation.Mlap
 {
@@ -273,48 +274,9 @@ namespace ThermoFisher.Foundation.Mlap
             return Utf8.GetString(bytes.ToArray());
         }
 
-        private static string Escape(string text)
-        {
-            if (text == null)
-            {
-                return string.Empty;
-            }
-
-            return text.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\r", "\\r").Replace("\n", "\\n");
-        }
-
-        private static string Unescape(string text)
-        {
-            var result = new StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                if (text[i] == '\\' && i + 1 < text.Length)
-                {
-                    i++;
-                    result.Append(text[i] == 't' ? '\t' : text[i] == 'r' ? '\r' : text[i] == 'n' ? '\n' : text[i]);
-                }
-                else
-                {
-                    result.Append(text[i]);
-                }
-            }
-
-            return result.ToString();
-        }
-
-        private static string Format(int value)
-        {
-            return value.ToString(CultureInfo.InvariantCulture);
-        }
-
         private static string FormatList(IEnumerable<int> values)
         {
             return string.Join(",", values.Select(Format));
-        }
-
-        private static int ParseInt(string text)
-        {
-            return int.Parse(text, CultureInfo.InvariantCulture);
         }
 
         private static int[] ParseList(string text)
