@@ -22,6 +22,7 @@ namespace LibraryManager
 
         private const string ApplicationName = "Library Manager";
         private const string DataSetNameValue = "Study Name";
+        private static readonly object errorLogLock = new object();
 
         /// <summary>
         /// The order of the items in the source type combo box.
@@ -69,7 +70,7 @@ namespace LibraryManager
                 Directory.CreateDirectory(Path.GetDirectoryName(ErrorLogFile));
                 string line = String.Join("\t", new string[] { DateTime.Now.ToString("s", CultureInfo.InvariantCulture), source, method,
                     (details ?? String.Empty).Replace(Environment.NewLine, " | ") });
-                lock (typeof(LibraryManagerHelper))
+                lock (errorLogLock)
                 {
                     File.AppendAllText(ErrorLogFile, line + Environment.NewLine);
                 }
