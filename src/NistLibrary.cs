@@ -171,7 +171,7 @@ namespace LibraryManager
                             // Now check to see if the actual folder database path is remote
                             // The intention here is to remove the possiblity of the library manager
                             // from hanging while running.
-                            string hostComputerName = line.Substring(2, line.IndexOf(@"\", 2) - 2);
+                            string hostComputerName = line.StartsWith(@"\\", StringComparison.Ordinal) ? line.Substring(2, line.IndexOf(@"\", 2) - 2) : string.Empty;
 
                             if (!string.IsNullOrEmpty(hostComputerName))
                             {

@@ -111,12 +111,17 @@ namespace LibraryManager.Tests
             {
                 string source = machine.MakeFolder("elsewhere/linked", 2);
 
-                string[] status = null;
-                Ui.RunMainWindow(main => status = Add(main, source, true));
+                string[] status = null, listed = null;
+                Ui.RunMainWindow(main =>
+                {
+                    status = Add(main, source, true);
+                    listed = Listed(main);
+                });
 
                 Assert.Equal(new[] { LibraryManagerRespource.IDS_ADD_OK }, status);
                 Assert.Equal(source, File.ReadAllLines(Path.Combine(machine.NistFolder, "linked", "alias.msd")).Single());
                 Assert.Equal("[Libraries]\nLibsCount =1\nlinked\n", StartupIni(machine).Replace("\r", ""));
+                Assert.Equal(new[] { "linked" }, listed);
             }
         }
 
