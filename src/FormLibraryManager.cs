@@ -1498,7 +1498,7 @@ namespace LibraryManager
             ObjCFRUtility.AddHistoryRecords(historyRecCollection, historyRecCollection.Count);
             string filename = string.Empty;
             string filepath = string.Empty;
-            int lastIndex = txtTargetLib.Text.LastIndexOf('\\');
+            int lastIndex = txtTargetLib.Text.LastIndexOfAny(new char[] { '\\', '/' });
             if (lastIndex != -1)
             {
                 if (txtTargetLib.Text.Substring(lastIndex + 1).IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) == -1)

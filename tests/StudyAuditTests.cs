@@ -109,7 +109,8 @@ namespace LibraryManager.Tests
         {
             using (TestEnvironment machine = new TestEnvironment())
             {
-                string target = machine.Root + "\\out.idb";
+                // A '/' path, as Browse... gives under Mono.
+                string target = Path.Combine(machine.Root, "out.idb");
                 Ui.RunMainWindow(main =>
                 {
                     Ui.Field<TabControl>(main, "tabCtrlManager").SelectedIndex = 1;
