@@ -171,8 +171,8 @@ namespace LibraryManager
             
             totalEntries = cp.LastEntry;
 
-            // totalEntries is passed by ref. A LastEntry of 0 or 1 is replaced with the count
-            // that InitializeANDI reports; a larger one is kept as the last entry to read.
+            // totalEntries is passed by ref. A LastEntry of 0 is replaced with the count that
+            // InitializeANDI reports; any other is kept as the last entry to read.
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
@@ -182,8 +182,9 @@ namespace LibraryManager
                 return CONVERT_ERROR;
             }
 
-            // This also changes cp for the caller.
+            // This also changes cp for the caller. totalEntries then counts the range's entries.
             cp.LastEntry = totalEntries;
+            totalEntries = cp.LastEntry - (cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry) + 1;
 
             // Only CopyLibrary appends to an existing ICIS library. Every other action mode
             // creates a new library titled cp.Title and replaces any existing one.
@@ -255,7 +256,7 @@ namespace LibraryManager
                 do
                 {
                     /** Verify entry is valid */
-                    if (entry < READLIBRARY || entry > totalEntries)
+                    if (entry < READLIBRARY || entry > cp.LastEntry)
                     {
                         loopingControl = false;
                     }
@@ -376,7 +377,7 @@ namespace LibraryManager
             endEntry = cp.LastEntry;
 
             // endEntry is a long cast to int here. As in ConvertFromAndiToIcis, InitializeANDI
-            // replaces a value of 0 or 1 with the file's count.
+            // replaces a value of 0 with the file's count.
             totalEntries = (int)endEntry;
 
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
@@ -387,6 +388,7 @@ namespace LibraryManager
             }
 
             cp.LastEntry = totalEntries;
+            totalEntries = cp.LastEntry - (cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry) + 1;
 
             // This compares against REPLACE_LIBRARY, so 0 creates the MassLab library and any
             // other action mode opens an existing one. That differs from the ICIS targets, which
@@ -443,7 +445,7 @@ namespace LibraryManager
             {
                 do
                 {
-                    if (entry < READLIBRARY || entry > totalEntries)
+                    if (entry < READLIBRARY || entry > cp.LastEntry)
                     {
                         loopingControl = false;
                     }

@@ -184,9 +184,9 @@ namespace LibraryManager
                 }
                 andiFile.ReadLibraryHeader();
                 andiFile.GetNumberScans(ref numberScans);
-                // An entries value of 0 or 1 on input is replaced by the file's scan count. A
-                // larger value is kept as the caller's limit.
-                if (entries <= 1)
+                // An entries value of 0 on input is replaced by the file's scan count. Any other
+                // value is kept as the caller's limit.
+                if (entries == 0)
                 {
                     entries = Convert.ToInt32(numberScans);
                 }

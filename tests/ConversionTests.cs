@@ -42,7 +42,7 @@ namespace LibraryManager.Tests
         public void IcisToMasslabCreatesTheTitledLibraryWithWeightedPeaks()
         {
             string source = WriteIcis("s.lib", Source);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromIcisToMasslab, source, "t.idb", 3, 0, 0, 0, ReadMasslab);
+            Spectrum[] target = Run(ConvertMethods.Direction.IcisToMasslab, source, "t.idb", 3, 0, 0, 0, ReadMasslab);
 
             Assert.EndsWith("\tMy title", File.ReadLines(Path.Combine(folder, "t.idb")).First());
             AssertSame(ReadIcis(source).Select(s => s.With(Scale(Weigh(s, 100d).Select(w => (int)w).ToArray(), 255))), target);
@@ -52,7 +52,7 @@ namespace LibraryManager.Tests
         public void IcisToAndiConvertsEveryEntryWithWeightedPeaks()
         {
             string source = WriteIcis("s.lib", Source);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromIcisToAndi, source, "t.cdf", 3, 0, 0, 0, ReadAndi);
+            Spectrum[] target = Run(ConvertMethods.Direction.IcisToAndi, source, "t.cdf", 3, 0, 0, 0, ReadAndi);
 
             AssertSame(ReadIcis(source).Select(s => s.With(Weigh(s, 32767).Select(w => (int)(short)w).ToArray())), target);
         }
@@ -62,7 +62,7 @@ namespace LibraryManager.Tests
         {
             string source = WriteMasslab("s.idb", Source);
             WriteIcis("t.lib", Existing);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromMasslabToIcis, source, "t.lib", 2, 2, 3, 1, ReadIcis);
+            Spectrum[] target = Run(ConvertMethods.Direction.MasslabToIcis, source, "t.lib", 2, 2, 3, 1, ReadIcis);
 
             AssertSame(new[] { Existing.With(Scale(Existing.Ints, 32767)) }.Concat(ReadMasslab(source).Skip(1).Select(s => s.With(Scale(s.Ints, 32767)))), target);
         }
@@ -71,7 +71,7 @@ namespace LibraryManager.Tests
         public void MasslabToAndiConvertsEveryEntry()
         {
             string source = WriteMasslab("s.idb", Source);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromMasslabToAndi, source, "t.cdf", 3, 0, 0, 0, ReadAndi);
+            Spectrum[] target = Run(ConvertMethods.Direction.MasslabToAndi, source, "t.cdf", 3, 0, 0, 0, ReadAndi);
 
             AssertSame(ReadMasslab(source), target);
         }
@@ -80,7 +80,7 @@ namespace LibraryManager.Tests
         public void AndiToIcisCreatesTheTitledLibraryFromTheRange()
         {
             string source = WriteAndi("s.cdf", Source);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromAndiToIcis, source, "t.lib", 2, 2, 3, 0, ReadIcis);
+            Spectrum[] target = Run(ConvertMethods.Direction.AndiToIcis, source, "t.lib", 2, 2, 3, 0, ReadIcis);
 
             Assert.EndsWith("\tMy title", File.ReadLines(Path.Combine(folder, "t.lib")).First());
             AssertSame(Source.Skip(1).Select(s => s.With(Scale(s.Ints, 32767))), target);
@@ -91,9 +91,9 @@ namespace LibraryManager.Tests
         {
             string source = WriteAndi("s.cdf", Source);
             WriteMasslab("t.idb", Existing);
-            Spectrum[] target = Run(ConvertMethods.ConvertFromAndiToMasslab, source, "t.idb", 2, 2, 3, 1, ReadMasslab);
+            Spectrum[] target = Run(ConvertMethods.Direction.AndiToMasslab, source, "t.idb", 1, 1, 1, 1, ReadMasslab);
 
-            AssertSame(new[] { Existing }.Concat(Source.Skip(1)).Select(s => s.With(Scale(s.Ints, 255))), target);
+            AssertSame(new[] { Existing }.Concat(Source.Take(1)).Select(s => s.With(Scale(s.Ints, 255))), target);
         }
 
         [Fact]
@@ -262,27 +262,27 @@ namespace LibraryManager.Tests
         }
 
         /// <summary>
-        /// Runs one conversion as ConvertThreadProcedure does, checks what the status dialog shows
-        /// for a run that converts every entry asked for, and reads the target back.
+        /// Runs one conversion through the status dialog as btnConvert_Click does, checks what the
+        /// dialog shows for a run that converts every entry asked for, and reads the target back.
         /// </summary>
-        private Spectrum[] Run(Func<ConvertParameters, int> convert, string source, string target, int converted, int first, int last, short mode, Func<string, Spectrum[]> read)
+        private Spectrum[] Run(ConvertMethods.Direction direction, string source, string target, int converted, int first, int last, short mode, Func<string, Spectrum[]> read)
         {
-            using (LibraryConversionStatus form = StatusForm())
-            {
-                ConvertParameters cp = new ConvertParameters();
-                cp.SourceFile = source;
-                cp.TargetFile = Path.Combine(folder, target);
-                cp.Title = "My title";
-                cp.FirstEntry = first;
-                cp.LastEntry = last;
-                cp.ActionMode = mode;
+            ConvertParameters cp = new ConvertParameters();
+            cp.Direction = direction;
+            cp.SourceFile = source;
+            cp.TargetFile = Path.Combine(folder, target);
+            cp.Title = "My title";
+            cp.FirstEntry = first;
+            cp.LastEntry = last;
+            cp.ActionMode = mode;
 
-                Assert.Equal(0, convert(cp));
+            using (LibraryConversionStatus form = Ui.RunConversion(cp))
+            {
                 string[] lines = Ui.Field<ListBox>(form, "lstConversion").Items.Cast<string>().ToArray();
                 Assert.StartsWith("Started the conversion on ", lines[0]);
                 Assert.StartsWith("Finished the conversion on ", lines[1]);
                 Assert.Equal("Converted " + converted + " entries", lines.Last());
-                Assert.Matches("^processed 100.0% of the [0-9]+ entries, finished!$", Ui.Field<Label>(form, "lblProgressStatus").Text);
+                Assert.Equal("processed 100.0% of the " + converted + " entries, finished!", Ui.Field<Label>(form, "lblProgressStatus").Text);
                 Assert.Equal(100, Ui.Field<ProgressBar>(form, "progressBar1").Value);
                 Assert.Equal("Dismiss", Ui.Field<Button>(form, "btnCancel").Text);
                 return read(cp.TargetFile);

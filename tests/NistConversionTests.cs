@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using AxAMPRIVATELIBRARYLib;
-using LibraryManager.Classes;
 using ThermoFisher.Foundation.Lap;
 using ThermoFisher.Foundation.Mlap;
 using Xunit;
@@ -21,17 +19,13 @@ namespace LibraryManager.Tests
         private const string Toluene = "Toluene\tC7H8\t108883\t92\t91:999 92:600";
 
         /// <summary>
-        /// Runs a conversion on the test thread with a status dialog as its form; the lines the
+        /// Runs a conversion through the status dialog as btnConvert_Click does; the lines the
         /// dialog's list shows at the end.
         /// </summary>
-        private static string[] Convert(ConvertParameters cp, Func<ConvertParameters, int> convert)
+        private static string[] Convert(ConvertParameters cp)
         {
-            using (LibraryConversionStatus form = new LibraryConversionStatus())
+            using (LibraryConversionStatus form = Ui.RunConversion(cp))
             {
-                IntPtr handle = form.Handle;
-                new ConvertMethods(form);
-                convert(cp);
-                Application.DoEvents();
                 return Ui.Field<ListBox>(form, "lstConversion").Items.Cast<string>().ToArray();
             }
         }
@@ -103,7 +97,7 @@ namespace LibraryManager.Tests
                 ConvertParameters cp = Parameters(ConvertMethods.Direction.IcisToNist, source, machine.NistPath + "fromicis");
                 cp.InstallAction = 1;
 
-                string[] lines = Convert(cp, ConvertToNistType.ConvertFromIcisToNist);
+                string[] lines = Convert(cp);
 
                 Assert.Equal(new[] { "type\t2", "Water\tH2O\t7732185\t18\t50:999 200:249", "Ethanol\tH2O\t7732185\t18\t50:999 200:249" }, NistRecords(machine, "fromicis"));
                 Assert.Contains("Converted 2 entries", lines);
@@ -130,7 +124,7 @@ namespace LibraryManager.Tests
                 ConvertParameters cp = Parameters(ConvertMethods.Direction.MasslabToNist, source, machine.NistPath + "user", 2, 3);
                 cp.ActionMode = 1;
 
-                Convert(cp, ConvertToNistType.ConvertFromMasslabToNist);
+                Convert(cp);
 
                 Assert.Equal(new[] { "type\t2", Benzene, "B\tCO2\t124389\t44\t28:199 44:999", "C\tCO2\t124389\t44\t28:199 44:999" }, NistRecords(machine, "user"));
             }
@@ -150,29 +144,30 @@ namespace LibraryManager.Tests
                 }
                 file.CloseNetCDFFile();
 
-                Convert(Parameters(ConvertMethods.Direction.AndiToNist, source, machine.NistPath + "fromandi", 2, 3), ConvertToNistType.ConvertFromAndiToNist);
+                Convert(Parameters(ConvertMethods.Direction.AndiToNist, source, machine.NistPath + "fromandi", 2, 3));
 
                 Assert.Equal(new[] { "type\t2", "N1\tCH4\t74828\t16\t16:999 15:249", "N2\tCH4\t74828\t16\t16:999 15:249" }, NistRecords(machine, "fromandi"));
             }
         }
 
         [Fact]
-        public void AutoMassToNistReadsTheLibraryThroughTheStatusDialogsControl()
+        public void AutoMassToNistReadsTheLibraryThroughTheStatusDialogsControlAndInstallsIt()
         {
             using (TestEnvironment machine = new TestEnvironment())
-            using (LibraryConversionStatus form = new LibraryConversionStatus())
+            using (new SecurityServiceProcess())
             {
+                File.WriteAllLines(Path.Combine(machine.NistFolder, "startup.ini"), new[] { "[Libraries]", "LibsCount =1", "mainlib" });
                 string source = Path.Combine(machine.Root, "AMLIB");
                 File.WriteAllLines(source + ".SPR", new[] { "Methane\tCH4\t74828\t16\t16 1000 15 850 14 200", "Ammonia\tNH3\t7664417\t17\t17 500" });
-                IntPtr handle = form.Handle;
-                new ConvertMethods(form);
+                ConvertParameters cp = Parameters(ConvertMethods.Direction.AutoMassToNist, source + ".SPR", machine.NistPath + "fromam");
+                cp.InstallAction = 1;
 
-                ConvertToNistType.ConvertFromAutoMassToNist(Parameters(ConvertMethods.Direction.AutoMassToNist, source + ".SPR", machine.NistPath + "fromam"), Ui.Field<AxAmPrivateLibrary>(form, "axAmPrivateLibrary"));
+                string[] lines = Convert(cp);
 
                 // Sorted by mass, 999 * intensity / largest rounded: 200 -> 200, 850 -> 849, 1000 -> 999.
                 Assert.Equal(new[] { "type\t2", "Methane\tCH4\t74828\t16\t14:200 15:849 16:999", "Ammonia\tNH3\t7664417\t17\t17:999" }, NistRecords(machine, "fromam"));
-                Application.DoEvents();
-                Assert.Contains("Converted 2 entries", Ui.Field<ListBox>(form, "lstConversion").Items.Cast<string>());
+                Assert.Contains("Converted 2 entries", lines);
+                Assert.Equal(new[] { "[Libraries]", "LibsCount =2", "mainlib", "fromam" }, File.ReadAllLines(Path.Combine(machine.NistFolder, "startup.ini")));
             }
         }
 
@@ -188,7 +183,7 @@ namespace LibraryManager.Tests
                 cp.Replicates = 1;
                 cp.ReplicateFile = replicates;
 
-                Convert(cp, ConvertFromNistType.ConvertFromNistToIcis);
+                Convert(cp);
 
                 Assert.Equal(new[] { "Benzene 78 78", "Benzene 78 77", "Benzene 78 51", "Toluene 92 91" }, IcisNames(target));
             }
@@ -202,7 +197,7 @@ namespace LibraryManager.Tests
                 string main = machine.MakeFolder("MSSEARCH/main", 1, Benzene, Toluene, "Xylene\tC8H10\t1330207\t106\t91:999 106:500");
                 string target = Path.Combine(machine.Root, "target.idb");
 
-                string[] lines = Convert(Parameters(ConvertMethods.Direction.NistToMasslab, main, target, 2, 3), ConvertFromNistType.ConvertFromNistToMasslab);
+                string[] lines = Convert(Parameters(ConvertMethods.Direction.NistToMasslab, main, target, 2, 3));
 
                 LibIDStruct library = MLap.OpenMasslabLibrary(target, 0);
                 LibEntryStruct entry = new LibEntryStruct();
@@ -225,7 +220,7 @@ namespace LibraryManager.Tests
                 cp.Replicates = 1;
                 cp.ReplicateFile = replicates;
 
-                Convert(cp, ConvertFromNistType.ConvertFromNistToAndi);
+                Convert(cp);
 
                 Assert.Equal(new[] { "Benzene 78 78,52 999,200", "Benzene 78 77 999", "Toluene 92 91,92 999,600" },
                     AndiEntries(target).Select(e => e.Name.TrimEnd('\0', ' ') + " " + e.Weight + " " + string.Join(",", e.mass.Take(e.Peaks)) + " " + string.Join(",", e.intensity.Take(e.Peaks))));
@@ -240,8 +235,8 @@ namespace LibraryManager.Tests
                 string folder = machine.MakeFolder("MSSEARCH/other");
                 string target = Path.Combine(machine.Root, "target.cdf");
 
-                Assert.Contains("ERROR - Problem determining number of entries in NIST library!", Convert(Parameters(ConvertMethods.Direction.NistToAndi, folder, target), ConvertFromNistType.ConvertFromNistToAndi));
-                Assert.Contains("ERROR - Unable to open the NIST library!", Convert(Parameters(ConvertMethods.Direction.NistToAndi, folder, target, 1, 2), ConvertFromNistType.ConvertFromNistToAndi));
+                Assert.Contains("ERROR - Problem determining number of entries in NIST library!", Convert(Parameters(ConvertMethods.Direction.NistToAndi, folder, target)));
+                Assert.Contains("ERROR - Unable to open the NIST library!", Convert(Parameters(ConvertMethods.Direction.NistToAndi, folder, target, 1, 2)));
             }
         }
 

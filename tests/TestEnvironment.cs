@@ -154,6 +154,29 @@ namespace LibraryManager.Tests
         }
 
         /// <summary>
+        /// Runs a conversion as btnConvert_Click does: shows a status dialog given the parameters,
+        /// whose worker converts in the direction they name, waits for the worker to end and
+        /// dismisses the dialog; its controls still show the end.
+        /// </summary>
+        public static LibraryConversionStatus RunConversion(ConvertParameters cp)
+        {
+            LibraryConversionStatus dialog = new LibraryConversionStatus();
+            dialog.SetConvertParams = cp;
+            WhenShown<LibraryConversionStatus>(shown =>
+            {
+                WaitFor(() =>
+                {
+                    Thread worker = Field<Thread>(shown, "m_pConversionThread");
+                    return worker != null && !worker.IsAlive;
+                });
+                Application.DoEvents();
+                Call(shown, "btnCancel_Click", shown, EventArgs.Empty);
+            });
+            dialog.ShowDialog();
+            return dialog;
+        }
+
+        /// <summary>
         /// Pumps messages until the condition holds or the timeout passes; true when it holds.
         /// </summary>
         public static bool WaitFor(Func<bool> condition, int timeoutMilliseconds = 20000)

@@ -76,8 +76,8 @@ namespace LibraryManager.Classes
 			int first = cp.FirstEntry;
 			int last =  cp.LastEntry;
 
-			// InitializeANDI takes this by ref and replaces a last entry of 0 or 1 with the file's
-			// own count; a larger one is kept as the last entry to read.
+			// InitializeANDI takes this by ref and replaces a last entry of 0 with the file's own
+			// count; any other is kept as the last entry to read.
 			totalActiveEntries = last;
 
 			//Open the ANDI library
@@ -90,8 +90,9 @@ namespace LibraryManager.Classes
 			}
 
 			// LastEntry becomes that count or last entry, though the loop still ends at the local
-			// last.
+			// last. totalActiveEntries then counts the range's entries.
 			cp.LastEntry = totalActiveEntries;
+			totalActiveEntries = cp.LastEntry - (first == 0 ? 1 : first) + 1;
 
 			//Add the source to the target library if selected
 			if (cp.ActionMode == REPLACE_LIBRARY)
@@ -166,7 +167,7 @@ namespace LibraryManager.Classes
 			{
 				// The loop ends when the index leaves the valid range or a read fails; a failed
 				// write is only logged and counted.
-				if (iLibEntry < 0 || iLibEntry > totalActiveEntries)
+				if (iLibEntry < 0 || iLibEntry > cp.LastEntry)
 				{
 					convertion = false;
 				}
@@ -919,8 +920,12 @@ namespace LibraryManager.Classes
 					ConvertMethods.utilities.UpdateConvertStatus(100.0f, totalActiveEntries);
 				}
 
-				// This converter never installs, whatever InstallAction says.
 				ConvertMethods.DisplayConversionStatus(nSuccess);
+
+				if (cp.InstallAction != 0)
+				{
+					Utilities.InstallNISTLibrary(cp.TargetFile);
+				}
 
 				sourceFileHeader.Dispose();
 				sourceFileIndex.Dispose();
