@@ -12,8 +12,8 @@ using Xunit;
 namespace LibraryManager.Tests
 {
     /// <summary>
-    /// The conversions between ICIS, MassLab and ANDI-MS libraries (job 6), each run through
-    /// ConvertMethods with a LibraryConversionStatus as its form, and the rules they rest on.
+    /// The conversions between ICIS, MassLab and ANDI-MS libraries (job 6), each run through the
+    /// LibraryConversionStatus dialog, and the rules they rest on.
     /// </summary>
     public sealed class ConversionTests : IDisposable
     {
