@@ -184,7 +184,9 @@ namespace LibraryManager
 
             // This also changes cp for the caller. totalEntries then counts the range's entries.
             cp.LastEntry = totalEntries;
-            totalEntries = cp.LastEntry - (cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry) + 1;
+            // A FirstEntry of 0 means "from the start", so reading begins at entry 1.
+            int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
+            totalEntries = cp.LastEntry - entry + 1;
 
             // Only CopyLibrary appends to an existing ICIS library. Every other action mode
             // creates a new library titled cp.Title and replaces any existing one.
@@ -244,8 +246,6 @@ namespace LibraryManager
             count = 0;
             error = 0;
             statusDivision = GetStatusDivision(totalEntries);
-            // A FirstEntry of 0 means "from the start", so reading begins at entry 1.
-            int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
             error = 0;
             loopingControl = true;
             retCode = CONVERT_COMPLETED;
@@ -388,7 +388,8 @@ namespace LibraryManager
             }
 
             cp.LastEntry = totalEntries;
-            totalEntries = cp.LastEntry - (cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry) + 1;
+            int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
+            totalEntries = cp.LastEntry - entry + 1;
 
             // This compares against REPLACE_LIBRARY, so 0 creates the MassLab library and any
             // other action mode opens an existing one. That differs from the ICIS targets, which
@@ -437,7 +438,6 @@ namespace LibraryManager
             retCode = CONVERT_COMPLETED;
             count = 0;
             statusDivision = GetStatusDivision(totalEntries);
-            int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
             error = 0;
             bool loopingControl = true;
 

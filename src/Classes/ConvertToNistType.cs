@@ -92,7 +92,9 @@ namespace LibraryManager.Classes
 			// LastEntry becomes that count or last entry, though the loop still ends at the local
 			// last. totalActiveEntries then counts the range's entries.
 			cp.LastEntry = totalActiveEntries;
-			totalActiveEntries = cp.LastEntry - (first == 0 ? 1 : first) + 1;
+			// Source entries are numbered from 1, so a FirstEntry of 0 means start at entry 1.
+			int iLibEntry = first == 0 ? 1 : first;
+			totalActiveEntries = cp.LastEntry - iLibEntry + 1;
 
 			//Add the source to the target library if selected
 			if (cp.ActionMode == REPLACE_LIBRARY)
@@ -155,8 +157,6 @@ namespace LibraryManager.Classes
 			bool opAborted = false;
 			int nSuccess = 0;
 			int statusDiv = ConvertMethods.GetStatusDivision(totalActiveEntries);
-			// Source entries are numbered from 1, so a FirstEntry of 0 means start at entry 1.
-			int iLibEntry = first == 0 ? 1 : first;
 			int nFailed = 0;
 			bool convertion = true;
 			convertPress = 0;
