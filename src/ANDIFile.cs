@@ -96,25 +96,11 @@ namespace LibraryManager
         {
             long nanoseconds = 0L; //relates to milliseconds
             string dateNumeric;           //YYYYMMDDhhmmssnnnnnnn
-            dateNumeric = String.Concat("1900"
-                , Convert.ToString(System.DateTime.UtcNow.Year)
-                , Convert.ToString(System.DateTime.UtcNow.Month)
-                , Convert.ToString(1)
-                , Convert.ToString(System.DateTime.UtcNow.Day)
-                , Convert.ToString(System.DateTime.UtcNow.Hour)
-                , Convert.ToString(System.DateTime.UtcNow.Minute)
-                , Convert.ToString(System.DateTime.UtcNow.Second)
-                , Convert.ToString(nanoseconds));
+            System.DateTime now = System.DateTime.UtcNow;
+            dateNumeric = String.Concat(now.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture)
+                , nanoseconds.ToString("D7", System.Globalization.CultureInfo.InvariantCulture));
             //
-            ash.NetcdfDate = System.String.Concat("1900"
-                , Convert.ToString(System.DateTime.UtcNow.Year)
-                , Convert.ToString(System.DateTime.UtcNow.Month)
-                , Convert.ToString(1)
-                , Convert.ToString(System.DateTime.UtcNow.Day)
-                , Convert.ToString(System.DateTime.UtcNow.Hour)
-                , Convert.ToString(System.DateTime.UtcNow.Minute)
-                , Convert.ToString(System.DateTime.UtcNow.Second)
-                , Convert.ToString(nanoseconds));
+            ash.NetcdfDate = dateNumeric;
             return dateNumeric;
         }
 
@@ -537,8 +523,8 @@ namespace LibraryManager
             start[0] = i;
             start[1] = 0L;
 
-            if (!String.IsNullOrEmpty(entry.Name)) { lsh.Name = entry.Name; }
-            if (!String.IsNullOrEmpty(entry.Formula)) { lsh.ChemicalFormula = entry.Formula; }
+            lsh.Name = entry.Name ?? String.Empty;
+            lsh.ChemicalFormula = entry.Formula ?? String.Empty;
             dsh.TotalIntensity = 0.0;
             dsh.Points = entry.Peaks;
             dsh.NumberFlags = 0;

@@ -77,6 +77,25 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void MasslabToAndiStampsTheDatesAndKeepsAMissingFormulaEmpty()
+        {
+            DateTime before = DateTime.UtcNow.AddSeconds(-1);
+            string source = WriteMasslab("s.idb", Source[0], new Spectrum("Unknown", "", 0, 100, new[] { 50, 100 }, new[] { 1000, 500 }));
+            Spectrum[] target = Run(ConvertMethods.Direction.MasslabToAndi, source, "t.cdf", 2, 0, 0, 0, ReadAndi);
+
+            AssertSame(ReadMasslab(source), target);
+            int count = 0;
+            ANDIFile file = Utilities.InitializeANDI(Path.Combine(folder, "t.cdf"), ref count, 0);
+            foreach (string name in new[] { "experiment_date_time_stamp", "netcdf_file_date_time_stamp", "source_file_date_time_stamp" })
+            {
+                string stamp = null;
+                Assert.Equal(1, file.AttGet(name, ref stamp));
+                Assert.InRange(DateTime.ParseExact(stamp, "yyyyMMddHHmmss'0000000'", CultureInfo.InvariantCulture), before, DateTime.UtcNow);
+            }
+            file.CloseNetCDFFile();
+        }
+
+        [Fact]
         public void AndiToIcisCreatesTheTitledLibraryFromTheRange()
         {
             string source = WriteAndi("s.cdf", Source);
