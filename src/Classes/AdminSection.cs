@@ -176,14 +176,13 @@ namespace LibraryManager.Classes
         // Comparing objects
         public static bool operator ==(AdminSection point1, AdminSection point2)
         {
-            // False when either side is null, including both.
-            return (object)point1 != null && (object)point2 != null && (point1.Equals(point2));
+            // Two nulls are equal; a null and an instance are not.
+            return (object)point1 == null ? (object)point2 == null : point1.Equals(point2);
         }
 
         public static bool operator !=(AdminSection point1, AdminSection point2)
         {
-            // Also false when either side is null.
-            return (object)point1 != null && (object)point2 != null && !point1.Equals(point2);
+            return !(point1 == point2);
         }
     }
 }

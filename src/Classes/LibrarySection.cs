@@ -185,14 +185,13 @@ namespace LibraryManager.Classes
         // Comparing objects
         public static bool operator ==(LibrarySection point1, LibrarySection point2)
         {
-            // Any null operand makes this false, even when both are null.
-            return (object)point1 != null && (object)point2 != null && (point1.Equals(point2));
+            // Two nulls are equal; a null and an instance are not.
+            return (object)point1 == null ? (object)point2 == null : point1.Equals(point2);
         }
 
         public static bool operator !=(LibrarySection point1, LibrarySection point2)
         {
-            // Like ==, this is false when either side is null.
-            return (object)point1 != null && (object)point2 != null && !point1.Equals(point2);
+            return !(point1 == point2);
         }
     }
 }

@@ -83,14 +83,13 @@ namespace LibraryManager.Classes
         // Comparing objects
         public static bool operator ==(ScanDataSection point1, ScanDataSection point2)
         {
-            // Returns false whenever either side is null, including when both are null.
-            return (object)point1 != null && (object)point2 != null && (point1.Equals(point2));
+            // Two nulls are equal; a null and an instance are not.
+            return (object)point1 == null ? (object)point2 == null : point1.Equals(point2);
         }
 
         public static bool operator !=(ScanDataSection point1, ScanDataSection point2)
         {
-            // Also false when either side is null, so a null operand is neither equal nor unequal.
-            return (object)point1 != null && (object)point2 != null && !point1.Equals(point2);
+            return !(point1 == point2);
         }
     }
 }
