@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace LibraryManager
 {
@@ -196,7 +197,7 @@ namespace LibraryManager
         public bool Equals(ANDILibEntry other)
         {
             if (other == null) return false;
-            if (this.intensity != other.intensity) return false;
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(this.intensity, other.intensity)) return false;
             if (this.m_casName != other.m_casName) return false;
             if (this.m_casNumber != other.m_casNumber) return false;
             if (this.m_entryNumber != other.m_entryNumber) return false;
@@ -207,7 +208,7 @@ namespace LibraryManager
             if (this.m_otherName2 != other.m_otherName2) return false;
             if (this.m_peaks != other.m_peaks) return false;
             if (this.m_weight != other.m_weight) return false;
-            if (this.mass != other.mass) return false;
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(this.mass, other.mass)) return false;
             return true;
         }
         #endregion  // Methods

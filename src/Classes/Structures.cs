@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace LibraryManager.Classes
 {
@@ -179,9 +180,8 @@ namespace LibraryManager.Classes
         /// <returns>True if equal, false if not</returns>
         public static bool operator ==(ComponentSection point1, ComponentSection point2)
         {
-            // Returns true only when both sides are non-null and equal. Two null references
-            // compare as not equal here.
-            return !ReferenceEquals(point1, null) && (!ReferenceEquals(point2, null) && point1.Equals(point2));
+            // Two null references are equal; a null and an instance are not.
+            return ReferenceEquals(point1, null) ? ReferenceEquals(point2, null) : point1.Equals(point2);
         }
 
         /// <summary>
@@ -192,9 +192,7 @@ namespace LibraryManager.Classes
         /// <returns>False if equal, true if not</returns>
         public static bool operator !=(ComponentSection point1, ComponentSection point2)
         {
-            // Returns false whenever either side is null, so a null operand makes both == and !=
-            // false.
-            return !ReferenceEquals(point1, null) && (!ReferenceEquals(point2, null) && !point1.Equals(point2));
+            return !(point1 == point2);
         }
     }
 
@@ -477,12 +475,17 @@ namespace LibraryManager.Classes
                 return false;
             }
 
-            if (massRange != other.massRange)
+            if (intensityFormat != other.intensityFormat)
             {
                 return false;
             }
 
-            return timeRange == other.timeRange;
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(massRange, other.massRange))
+            {
+                return false;
+            }
+
+            return StructuralComparisons.StructuralEqualityComparer.Equals(timeRange, other.timeRange);
         }
 
         /// <summary>
@@ -493,9 +496,8 @@ namespace LibraryManager.Classes
         /// <returns>True if equal, false if not</returns>
         public static bool operator ==(GlobalDataSection point1, GlobalDataSection point2)
         {
-            // Returns true only when both sides are non-null and equal. Two null references
-            // compare as not equal here.
-            return !ReferenceEquals(point1, null) && (!ReferenceEquals(point2, null) && point1.Equals(point2));
+            // Two null references are equal; a null and an instance are not.
+            return ReferenceEquals(point1, null) ? ReferenceEquals(point2, null) : point1.Equals(point2);
         }
 
         /// <summary>
@@ -506,9 +508,7 @@ namespace LibraryManager.Classes
         /// <returns>False if equal, true if not</returns>
         public static bool operator !=(GlobalDataSection point1, GlobalDataSection point2)
         {
-            // Returns false whenever either side is null, so a null operand makes both == and !=
-            // false.
-            return !ReferenceEquals(point1, null) && (!ReferenceEquals(point2, null) && !point1.Equals(point2));
+            return !(point1 == point2);
         }
     }
 }
