@@ -434,27 +434,35 @@ namespace LibraryManager
             return FALSE;
         }
 
-        public int AttGet(string keyField, int globalId, short value)
+        /// <summary>
+        /// The attribute is read as int, as the long overloads do, and narrowed into value; value is
+        /// unchanged on failure.
+        /// </summary>
+        public int AttGet(string keyField, int globalId, ref short value)
         {
             if (AttInquire(keyField, globalId) == FALSE)
             {
                 return FALSE;
             }
-            if (NetCDF.NcGetAttShort(id, globalId, keyField, value) == NC_NOERR)
+            int retVal = value;
+            if (NetCDF.NcGetAttLong(id, globalId, keyField, ref retVal) == NC_NOERR)
             {
+                value = (short)retVal;
                 return TRUE;
             }
             return FALSE;
         }
-        public int AttGet(string keyField, short value)
+        public int AttGet(string keyField, ref short value)
         {
             if (AttInquire(keyField, NC_GLOBAL) == FALSE)
             {
                 return FALSE;
             }
 
-            if (NetCDF.NcGetAttShort(id, NC_GLOBAL, keyField, value) == NC_NOERR)
+            int retVal = value;
+            if (NetCDF.NcGetAttLong(id, NC_GLOBAL, keyField, ref retVal) == NC_NOERR)
             {
+                value = (short)retVal;
                 return TRUE;
             }
             return FALSE;
@@ -1100,7 +1108,10 @@ namespace LibraryManager
                 if (value.Length > 0)
                 {
                     int[] iValue = new int[value.Length];
-                    value.CopyTo(iValue, 0);
+                    for (int i = 0; i < value.Length; i++)
+                    {
+                        iValue[i] = (int)value[i];
+                    }
                     if (NetCDF.NcGetVaraLong(this.id, varid, (int)start, (int)size, ref iValue) == NC_NOERR)
                     {
                         iValue.CopyTo(value, 0);
