@@ -171,6 +171,7 @@ namespace LibraryManager
                 if (!Convert.ToBoolean(variables) && !Convert.ToBoolean(attributes)
                     && !Convert.ToBoolean(dimensions) && !Convert.ToBoolean(unlimitedDims))
                 {
+                    andiFile.CloseNetCDFFile();
                     return null;
                 }
             }
@@ -180,6 +181,7 @@ namespace LibraryManager
                 if (!Convert.ToBoolean(variables) && !Convert.ToBoolean(attributes) &&
                     !Convert.ToBoolean(dimensions) && !Convert.ToBoolean(unlimitedDims))
                 {
+                    andiFile.CloseNetCDFFile();
                     return null;
                 }
                 andiFile.ReadLibraryHeader();
@@ -191,12 +193,13 @@ namespace LibraryManager
                     entries = Convert.ToInt32(numberScans);
                 }
 
-                // A read-mode file without a checkpoints dimension is rejected with null even
-                // after its header has been read.
+                // A read-mode file without a checkpoints dimension is closed and rejected with
+                // null even after its header has been read.
                 if (Convert.ToBoolean(andiFile.CheckpointsDimension()))
                 {
                     return andiFile;
                 }
+                andiFile.CloseNetCDFFile();
                 return null;
             }
 
