@@ -289,6 +289,10 @@ namespace LibraryManager
             {
                 return (FALSE);
             }
+            if (DimDef("instrument_number", components, ref components_dim) == (FALSE))
+            {
+                return (FALSE);
+            }
             if (DimDef("error_number", 1, ref error_dim) == (FALSE))
             {
                 return (FALSE);
