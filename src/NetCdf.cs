@@ -434,20 +434,14 @@ namespace LibraryManager
             return FALSE;
         }
 
-        /// <summary>
-        /// The attribute is read as int, as the long overloads do, and narrowed into value; value is
-        /// unchanged on failure.
-        /// </summary>
         public int AttGet(string keyField, int globalId, ref short value)
         {
             if (AttInquire(keyField, globalId) == FALSE)
             {
                 return FALSE;
             }
-            int retVal = value;
-            if (NetCDF.NcGetAttLong(id, globalId, keyField, ref retVal) == NC_NOERR)
+            if (NetCDF.NcGetAttShort(id, globalId, keyField, ref value) == NC_NOERR)
             {
-                value = (short)retVal;
                 return TRUE;
             }
             return FALSE;
@@ -459,10 +453,8 @@ namespace LibraryManager
                 return FALSE;
             }
 
-            int retVal = value;
-            if (NetCDF.NcGetAttLong(id, NC_GLOBAL, keyField, ref retVal) == NC_NOERR)
+            if (NetCDF.NcGetAttShort(id, NC_GLOBAL, keyField, ref value) == NC_NOERR)
             {
-                value = (short)retVal;
                 return TRUE;
             }
             return FALSE;

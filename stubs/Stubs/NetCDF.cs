@@ -196,9 +196,9 @@ namespace ThermoFisher.Foundation.NetCDF
         }
 
         /// <summary>
-        /// The value is taken by value, as the callers pass it, so only the status comes back.
+        /// Reads the first value of the attribute as short.
         /// </summary>
-        public static int NcGetAttShort(int ncid, int varid, string name, short value)
+        public static int NcGetAttShort(int ncid, int varid, string name, ref short value)
         {
             int len;
             int status = AttLength(ncid, varid, name, out len);
@@ -206,7 +206,13 @@ namespace ThermoFisher.Foundation.NetCDF
             {
                 return status;
             }
-            return nc_get_att_short(ncid, varid, name, new short[Math.Max(len, 1)]);
+            short[] buffer = new short[Math.Max(len, 1)];
+            status = nc_get_att_short(ncid, varid, name, buffer);
+            if ((status == NC_NOERR) && (len > 0))
+            {
+                value = buffer[0];
+            }
+            return status;
         }
 
         /// <summary>
