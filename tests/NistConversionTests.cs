@@ -106,6 +106,40 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void IcisToNistEntryThatCannotBeReadFailsTheConversionAndIsNotInstalled()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            using (new SecurityServiceProcess())
+            {
+                string[] startup = { "[Libraries]", "LibsCount =1", "mainlib" };
+                File.WriteAllLines(Path.Combine(machine.NistFolder, "startup.ini"), startup);
+                string source = Path.Combine(machine.Root, "source.lib");
+                LAPFileStruct file = new LAPFileStruct();
+                LAPHeaderStruct header = new LAPHeaderStruct();
+                Lap.LibOpenCreate(ref file, source, ref header, "t");
+                foreach (int cas in new[] { 7732185, 64175 })
+                {
+                    LAPEntryStruct entry = new LAPEntryStruct { Name = "N" + cas, Formula = "H2O", CasNumber = cas, Peaks = 1 };
+                    entry.SetMasses(18, 0);
+                    entry.SetIntensities(100, 0);
+                    LAPIndexStruct index = new LAPIndexStruct { MolWeight = 18 };
+                    Lap.LibAppend(ref file, ref header, ref entry, ref index);
+                }
+                Lap.LibClose(ref file);
+                // The second entry's CAS number written with its hyphens, which the reader cannot parse.
+                File.WriteAllText(source, File.ReadAllText(source).Replace("\t64175\t", "\t64-17-5\t"));
+                ConvertParameters cp = Parameters(ConvertMethods.Direction.IcisToNist, source, machine.NistPath + "fromicis");
+                cp.InstallAction = 1;
+
+                string[] lines = Convert(cp);
+
+                Assert.Equal(new[] { "type\t2", "N7732185\tH2O\t7732185\t18\t18:999" }, NistRecords(machine, "fromicis"));
+                Assert.Contains("ERROR: Conversion Incomplete.", lines);
+                Assert.Equal(startup, File.ReadAllLines(Path.Combine(machine.NistFolder, "startup.ini")));
+            }
+        }
+
+        [Fact]
         public void MasslabToNistAppendsTheRangeScaledFrom255To999()
         {
             using (TestEnvironment machine = new TestEnvironment())
@@ -147,6 +181,32 @@ namespace LibraryManager.Tests
                 Convert(Parameters(ConvertMethods.Direction.AndiToNist, source, machine.NistPath + "fromandi", 2, 3));
 
                 Assert.Equal(new[] { "type\t2", "N1\tCH4\t74828\t16\t16:999 15:249", "N2\tCH4\t74828\t16\t16:999 15:249" }, NistRecords(machine, "fromandi"));
+            }
+        }
+
+        [Fact]
+        public void AndiToNistSpectrumOfMorePeaksThanTheBufferHoldsFailsTheConversionAndIsNotInstalled()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            using (new SecurityServiceProcess())
+            {
+                string[] startup = { "[Libraries]", "LibsCount =1", "mainlib" };
+                File.WriteAllLines(Path.Combine(machine.NistFolder, "startup.ini"), startup);
+                string source = Path.Combine(machine.Root, "source.cdf");
+                int count = 2;
+                ANDIFile file = Utilities.InitializeANDI(source, ref count, 1);
+                file.WriteLibraryEntry(new ANDILibEntry { EntryNumber = 0, Name = "N0", Formula = "CH4", CasNumber = 74828, Weight = 16, Peaks = 1, mass = new[] { 16 }, intensity = new[] { 4000 } });
+                // 801 peaks, one more than the converter's entry buffer of 800.
+                file.WriteLibraryEntry(new ANDILibEntry { EntryNumber = 1, Name = "N1", Formula = "CH4", CasNumber = 74828, Weight = 16, Peaks = 801, mass = Enumerable.Range(10, 801).ToArray(), intensity = Enumerable.Repeat(100, 801).ToArray() });
+                file.CloseNetCDFFile();
+                ConvertParameters cp = Parameters(ConvertMethods.Direction.AndiToNist, source, machine.NistPath + "fromandi");
+                cp.InstallAction = 1;
+
+                string[] lines = Convert(cp);
+
+                Assert.Equal(new[] { "type\t2", "N0\tCH4\t74828\t16\t16:999" }, NistRecords(machine, "fromandi"));
+                Assert.Contains("ERROR: Conversion Incomplete.", lines);
+                Assert.Equal(startup, File.ReadAllLines(Path.Combine(machine.NistFolder, "startup.ini")));
             }
         }
 

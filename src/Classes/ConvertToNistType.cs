@@ -30,8 +30,7 @@ namespace LibraryManager.Classes
 		private const Int32 NISTMSMAXPEAKS = 800;
 
 		/// <summary>
-		/// Return codes: 0 completed, 1 (CONVERT_ERROR) failed before converting, 2 the user
-		/// aborted.
+		/// Return codes: 0 completed, 1 (CONVERT_ERROR) failed, 2 the user aborted.
 		/// </summary>
 		private const Int32 CONVERT_COMPLETED = 0;
 		private const Int32 CONVERT_ABORTED = 2;
@@ -214,9 +213,11 @@ namespace LibraryManager.Classes
             }
 		    catch (System.Exception ex)
 		    {
-		        // An exception ends the loop but is only logged; entries already written stay, and
-		        // closing and reporting still happen.
+		        // An exception ends the loop and fails the conversion; entries already written stay,
+		        // closing and reporting still happen, but the library is not installed.
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromAndiToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+		        convertPress = CONVERT_ERROR;
             }
 			// Runs after the loop whether it finished, was aborted or threw.
 			sio.nistms_search(MSSEARCH_TYPE.NO_MISTRES_HITS);
@@ -238,7 +239,7 @@ namespace LibraryManager.Classes
 
 			// ANDI installs for any positive InstallAction, ICIS only for exactly 1, Masslab for
 			// any nonzero value.
-			if (cp.InstallAction > 0)
+			if (cp.InstallAction > 0 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -397,6 +398,8 @@ namespace LibraryManager.Classes
 		    catch (System.Exception ex)
 		    {
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromIcisToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+		        convertPress = CONVERT_ERROR;
             }
 
 
@@ -423,7 +426,7 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction == 1)
+			if (cp.InstallAction == 1 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -581,6 +584,8 @@ namespace LibraryManager.Classes
             catch (System.Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromMasslabToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                convertPress = CONVERT_ERROR;
             }
 		
 			MLap.CloseMasslabLibrary(ref sourceFile);
@@ -602,7 +607,7 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction != 0)
+			if (cp.InstallAction != 0 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -899,6 +904,8 @@ namespace LibraryManager.Classes
 				catch (System.Exception ex)
 				{
 					LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromAutoMassToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+					operationStatus = CONVERT_ERROR;
 				}
 
 				// Closed after the loop even if an exception was caught.
@@ -922,7 +929,7 @@ namespace LibraryManager.Classes
 
 				ConvertMethods.DisplayConversionStatus(nSuccess);
 
-				if (cp.InstallAction != 0)
+				if (cp.InstallAction != 0 && operationStatus == CONVERT_COMPLETED)
 				{
 					Utilities.InstallNISTLibrary(cp.TargetFile);
 				}
