@@ -104,17 +104,20 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 				if (convertPress < 0)
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 				if (convertPress == 0)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 			}
@@ -124,6 +127,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+				sourceFile.CloseNetCDFFile();
 				return CONVERT_ERROR;
 			}
 
@@ -299,6 +303,7 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("ERROR", CultureInfo.CurrentCulture), 0);
+					Lap.LibClose(ref sourceFile);
 					sourceFile.Dispose();
 					libRecord.Dispose();
 					sourceFileIndex.Dispose();
@@ -309,6 +314,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					Lap.LibClose(ref sourceFile);
 					sourceFile.Dispose();
 					libRecord.Dispose();
 					sourceFileIndex.Dispose();
@@ -322,6 +328,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+				Lap.LibClose(ref sourceFile);
 				sourceFile.Dispose();
 				libRecord.Dispose();
 				sourceFileIndex.Dispose();
@@ -492,6 +499,7 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+					MLap.CloseMasslabLibrary(ref sourceFile);
 					sourceFile.Dispose();
 					masslabEntryRecord.Dispose();
 					return CONVERT_ERROR;
@@ -500,6 +508,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+					MLap.CloseMasslabLibrary(ref sourceFile);
 					sourceFile.Dispose();
 					masslabEntryRecord.Dispose();
 					return CONVERT_ERROR;
@@ -511,6 +520,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+				MLap.CloseMasslabLibrary(ref sourceFile);
 				sourceFile.Dispose();
 				masslabEntryRecord.Dispose();
 				return CONVERT_ERROR;
@@ -690,6 +700,7 @@ namespace LibraryManager.Classes
 					if (operationStatus == -2)
 					{
 						ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+						privateLibrary.Close();
 						sourceFileHeader.Dispose();
 						sourceFileIndex.Dispose();
 						sourceFileEntryRecord.Dispose();
@@ -699,6 +710,7 @@ namespace LibraryManager.Classes
 					{
 						ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 						ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+						privateLibrary.Close();
 						sourceFileHeader.Dispose();
 						sourceFileIndex.Dispose();
 						sourceFileEntryRecord.Dispose();
@@ -711,6 +723,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					privateLibrary.Close();
 					sourceFileHeader.Dispose();
 					sourceFileIndex.Dispose();
 					sourceFileEntryRecord.Dispose();
