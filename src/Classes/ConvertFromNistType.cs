@@ -146,8 +146,8 @@ namespace LibraryManager.Classes
             // Determine the entry range
             entry = (startEntry == 0) ?
                 (1) : (startEntry);
-            // An exception inside the loop is logged and swallowed. The cleanup below still runs,
-            // and the method returns the completed or aborted code it had reached.
+            // An exception inside the loop is logged and reported, and the method returns the
+            // error code. The cleanup below still runs.
             try
             {
                 do
@@ -222,6 +222,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAndi", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the NIST Database and free Database browse object
@@ -430,6 +432,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToIcis", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the Daltelix library
@@ -625,6 +629,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromIcisToMasslab", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // create presearch files for creation of Masslab SQL and db libraries
@@ -846,6 +852,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAutoMass", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the Daltelix library
