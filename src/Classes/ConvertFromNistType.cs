@@ -122,13 +122,15 @@ namespace LibraryManager.Classes
 
             // InitializeANDI receives totalEntries by reference, so the count used for progress
             // below is whatever the ANDI-MS setup leaves in it. A null result means the target
-            // could not be opened. At that point the NIST search is already initialised.
+            // could not be opened. At that point the NIST search is already initialised, so it is
+            // finished before returning.
             if ((af = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, (int)Utilities.FileType.ANDI)) == null)
             {
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                     Convert.ToString("ERROR - Unable to open the ANDI-MS library!", CultureInfo.CurrentCulture), 0);
                 ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                     Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                 return CONVERT_ERROR;
             }
 
@@ -335,6 +337,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -348,6 +351,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -538,6 +542,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     return CONVERT_ERROR;
                 }
             }
@@ -550,6 +555,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     return CONVERT_ERROR;
                 }
             }
@@ -758,6 +764,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -771,6 +778,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
