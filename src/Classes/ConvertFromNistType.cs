@@ -708,9 +708,9 @@ namespace LibraryManager.Classes
             {
                 totalEntries += NISTMSCL2.SEARCH_IO.GetNumberOfEntries(cp.ReplicateFile);
             }
-            // Only a negative total is rejected here, so a total of zero reaches the conversion
-            // loop.
-            if (totalEntries < 0)
+            // A total of zero or less means the entry count could not be read or the range is
+            // reversed.
+            if (totalEntries <= 0)
             {
                 // Problem determining number of entries in NIST library
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR,
@@ -831,6 +831,7 @@ namespace LibraryManager.Classes
                             else
                             {
                                 textLine = Convert.ToString("Unable to write entry ", CultureInfo.CurrentCulture) + entry.ToString(CultureInfo.CurrentCulture);
+                                unwritten = unwritten + 1;
                                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, textLine, 0);
                             }
                         }
