@@ -122,13 +122,15 @@ namespace LibraryManager.Classes
 
             // InitializeANDI receives totalEntries by reference, so the count used for progress
             // below is whatever the ANDI-MS setup leaves in it. A null result means the target
-            // could not be opened. At that point the NIST search is already initialised.
+            // could not be opened. At that point the NIST search is already initialised, so it is
+            // finished before returning.
             if ((af = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, (int)Utilities.FileType.ANDI)) == null)
             {
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                     Convert.ToString("ERROR - Unable to open the ANDI-MS library!", CultureInfo.CurrentCulture), 0);
                 ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                     Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                 return CONVERT_ERROR;
             }
 
@@ -146,8 +148,8 @@ namespace LibraryManager.Classes
             // Determine the entry range
             entry = (startEntry == 0) ?
                 (1) : (startEntry);
-            // An exception inside the loop is logged and swallowed. The cleanup below still runs,
-            // and the method returns the completed or aborted code it had reached.
+            // An exception inside the loop is logged and reported, and the method returns the
+            // error code. The cleanup below still runs.
             try
             {
                 do
@@ -222,6 +224,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAndi", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the NIST Database and free Database browse object
@@ -333,6 +337,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -346,6 +351,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -430,6 +436,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToIcis", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the Daltelix library
@@ -534,6 +542,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     return CONVERT_ERROR;
                 }
             }
@@ -546,6 +555,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     return CONVERT_ERROR;
                 }
             }
@@ -625,6 +635,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromIcisToMasslab", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // create presearch files for creation of Masslab SQL and db libraries
@@ -696,9 +708,9 @@ namespace LibraryManager.Classes
             {
                 totalEntries += NISTMSCL2.SEARCH_IO.GetNumberOfEntries(cp.ReplicateFile);
             }
-            // Only a negative total is rejected here, so a total of zero reaches the conversion
-            // loop.
-            if (totalEntries < 0)
+            // A total of zero or less means the entry count could not be read or the range is
+            // reversed.
+            if (totalEntries <= 0)
             {
                 // Problem determining number of entries in NIST library
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR,
@@ -752,6 +764,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -765,6 +778,7 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
                     af.Dispose();
                     ah.Dispose();
                     return CONVERT_ERROR;
@@ -817,6 +831,7 @@ namespace LibraryManager.Classes
                             else
                             {
                                 textLine = Convert.ToString("Unable to write entry ", CultureInfo.CurrentCulture) + entry.ToString(CultureInfo.CurrentCulture);
+                                unwritten = unwritten + 1;
                                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, textLine, 0);
                             }
                         }
@@ -846,6 +861,8 @@ namespace LibraryManager.Classes
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAutoMass", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                abortOperation = CONVERT_ERROR;
             }
 
             // Close the Daltelix library

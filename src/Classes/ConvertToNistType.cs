@@ -30,8 +30,7 @@ namespace LibraryManager.Classes
 		private const Int32 NISTMSMAXPEAKS = 800;
 
 		/// <summary>
-		/// Return codes: 0 completed, 1 (CONVERT_ERROR) failed before converting, 2 the user
-		/// aborted.
+		/// Return codes: 0 completed, 1 (CONVERT_ERROR) failed, 2 the user aborted.
 		/// </summary>
 		private const Int32 CONVERT_COMPLETED = 0;
 		private const Int32 CONVERT_ABORTED = 2;
@@ -105,17 +104,20 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 				if (convertPress < 0)
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 				if (convertPress == 0)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
 			}
@@ -125,6 +127,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+				sourceFile.CloseNetCDFFile();
 				return CONVERT_ERROR;
 			}
 
@@ -214,9 +217,11 @@ namespace LibraryManager.Classes
             }
 		    catch (System.Exception ex)
 		    {
-		        // An exception ends the loop but is only logged; entries already written stay, and
-		        // closing and reporting still happen.
+		        // An exception ends the loop and fails the conversion; entries already written stay,
+		        // closing and reporting still happen, but the library is not installed.
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromAndiToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+		        convertPress = CONVERT_ERROR;
             }
 			// Runs after the loop whether it finished, was aborted or threw.
 			sio.nistms_search(MSSEARCH_TYPE.NO_MISTRES_HITS);
@@ -238,7 +243,7 @@ namespace LibraryManager.Classes
 
 			// ANDI installs for any positive InstallAction, ICIS only for exactly 1, Masslab for
 			// any nonzero value.
-			if (cp.InstallAction > 0)
+			if (cp.InstallAction > 0 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -298,6 +303,7 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("ERROR", CultureInfo.CurrentCulture), 0);
+					Lap.LibClose(ref sourceFile);
 					sourceFile.Dispose();
 					libRecord.Dispose();
 					sourceFileIndex.Dispose();
@@ -308,6 +314,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					Lap.LibClose(ref sourceFile);
 					sourceFile.Dispose();
 					libRecord.Dispose();
 					sourceFileIndex.Dispose();
@@ -321,6 +328,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+				Lap.LibClose(ref sourceFile);
 				sourceFile.Dispose();
 				libRecord.Dispose();
 				sourceFileIndex.Dispose();
@@ -397,6 +405,8 @@ namespace LibraryManager.Classes
 		    catch (System.Exception ex)
 		    {
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromIcisToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+		        convertPress = CONVERT_ERROR;
             }
 
 
@@ -423,7 +433,7 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction == 1)
+			if (cp.InstallAction == 1 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -489,6 +499,7 @@ namespace LibraryManager.Classes
 				if (convertPress == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+					MLap.CloseMasslabLibrary(ref sourceFile);
 					sourceFile.Dispose();
 					masslabEntryRecord.Dispose();
 					return CONVERT_ERROR;
@@ -497,6 +508,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+					MLap.CloseMasslabLibrary(ref sourceFile);
 					sourceFile.Dispose();
 					masslabEntryRecord.Dispose();
 					return CONVERT_ERROR;
@@ -508,6 +520,7 @@ namespace LibraryManager.Classes
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
+				MLap.CloseMasslabLibrary(ref sourceFile);
 				sourceFile.Dispose();
 				masslabEntryRecord.Dispose();
 				return CONVERT_ERROR;
@@ -581,6 +594,8 @@ namespace LibraryManager.Classes
             catch (System.Exception ex)
             {
                 LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromMasslabToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+                ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                convertPress = CONVERT_ERROR;
             }
 		
 			MLap.CloseMasslabLibrary(ref sourceFile);
@@ -602,7 +617,7 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction != 0)
+			if (cp.InstallAction != 0 && convertPress == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -685,6 +700,7 @@ namespace LibraryManager.Classes
 					if (operationStatus == -2)
 					{
 						ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+						privateLibrary.Close();
 						sourceFileHeader.Dispose();
 						sourceFileIndex.Dispose();
 						sourceFileEntryRecord.Dispose();
@@ -694,6 +710,7 @@ namespace LibraryManager.Classes
 					{
 						ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 						ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+						privateLibrary.Close();
 						sourceFileHeader.Dispose();
 						sourceFileIndex.Dispose();
 						sourceFileEntryRecord.Dispose();
@@ -706,6 +723,7 @@ namespace LibraryManager.Classes
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+					privateLibrary.Close();
 					sourceFileHeader.Dispose();
 					sourceFileIndex.Dispose();
 					sourceFileEntryRecord.Dispose();
@@ -899,6 +917,8 @@ namespace LibraryManager.Classes
 				catch (System.Exception ex)
 				{
 					LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromAutoMassToNist", ex.Message + Environment.NewLine + ex.StackTrace);
+					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+					operationStatus = CONVERT_ERROR;
 				}
 
 				// Closed after the loop even if an exception was caught.
@@ -922,7 +942,7 @@ namespace LibraryManager.Classes
 
 				ConvertMethods.DisplayConversionStatus(nSuccess);
 
-				if (cp.InstallAction != 0)
+				if (cp.InstallAction != 0 && operationStatus == CONVERT_COMPLETED)
 				{
 					Utilities.InstallNISTLibrary(cp.TargetFile);
 				}
