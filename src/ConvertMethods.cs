@@ -311,6 +311,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToIcis", err.Message + Environment.NewLine + err.StackTrace);
+                // The conversion ends here as a failure; the entries written so far stay, and the
+                // libraries are closed as on an abort.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
 
             /********************************************
@@ -325,8 +331,8 @@ namespace LibraryManager
             }
             andiFile.CloseNetCDFFile();
 
-            // An aborted conversion returns without the 100% update and without the finished
-            // summary.
+            // An aborted or failed conversion returns without the 100% update and without the
+            // finished summary.
             if (operationAborted)
             {
                 icisFile.Dispose();
@@ -497,6 +503,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToMasslab", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure, without presearch
+                // files.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
             
             /* Create the presearch files */
@@ -508,8 +520,8 @@ namespace LibraryManager
             /** Clean up and close interface */
             andiFile.CloseNetCDFFile();
 
-            // Closed after the presearch step. On the abort path the library is closed without
-            // presearch files being written.
+            // Closed after the presearch step. On the abort and failure paths the library is
+            // closed without presearch files being written.
             ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
 
             if (operationAborted)
@@ -678,6 +690,11 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToAndi", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                errorValue = CONVERT_ERROR;
             }
 
             /********************************************
@@ -870,6 +887,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToMasslab", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToMasslab, the conversion ends as a failure, without
+                // presearch files.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
 
             /* Create the presearch files */
@@ -987,8 +1010,8 @@ namespace LibraryManager
             int error = 0;
             statusDivision = GetStatusDivision(totalEntries);
             int entry = firstEntry == 0 ? READLIBRARY + 1 : firstEntry;
-            // An abort sets only retError. Normal completion returns errorValue, which this
-            // routine never changes from CONVERT_COMPLETED.
+            // An abort or a failure sets only retError. Normal completion returns errorValue, which
+            // this routine never changes from CONVERT_COMPLETED.
             int retError = 0;
             bool loopingControl = true;
 
@@ -1060,6 +1083,11 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToAndi", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retError = CONVERT_ERROR;
             }
 
             
@@ -1252,6 +1280,11 @@ namespace LibraryManager
             catch (Exception err2)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToIcis", err2.Message + Environment.NewLine + err2.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                err = CONVERT_ERROR;
             }
 
             /********************************************
