@@ -196,6 +196,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    andiFile.CloseNetCDFFile();
                     icisFile.Dispose();
                     lapHead.Dispose();
                     return CONVERT_ERROR;
@@ -205,6 +206,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                andiFile.CloseNetCDFFile();
                 icisFile.Dispose();
                 lapHead.Dispose();
                 return CONVERT_ERROR;
@@ -406,6 +408,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, "ERROR - Unable to create the MassLab library!", 0);
                     utilities.AddListString(4, "", 0);
+                    andiFile.CloseNetCDFFile();
                     return CONVERT_ERROR;
                 }
             }
@@ -413,6 +416,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, "ERROR - Unable to open the MassLab file!", 0);
                 utilities.AddListString(4, "", 0);
+                andiFile.CloseNetCDFFile();
                 return CONVERT_ERROR;
             }
 
@@ -610,6 +614,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, str, 0);
+                Lap.LibClose(ref icisFile);
                 icisFile.Dispose();
                 header.Dispose();
                 indx.Dispose();
@@ -790,6 +795,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    Lap.LibClose(ref fileStruct);
                     fileStruct.Dispose();
                     header.Dispose();
                     index.Dispose();
@@ -801,6 +807,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, "", 0);
+                Lap.LibClose(ref fileStruct);
                 fileStruct.Dispose();
                 header.Dispose();
                 index.Dispose();
@@ -990,6 +997,8 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, str, 0);
+                ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
+                lib.Dispose();
                 data.Dispose();
                 return CONVERT_ERROR;
             }
@@ -1171,26 +1180,27 @@ namespace LibraryManager
 
             if (cp.ActionMode == (int)ManagerAction.CopyLibrary)
             {
-                // Here a result of 0 from the open is also treated as failure. The ANDI-to-ICIS
-                // routine rejects only negative results.
-                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) <= 0)
+                // As in the ANDI-to-ICIS routine, only a negative result from the open is a failure.
+                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     icisFile.Dispose();
                     lapHead.Dispose();
                     libEntryData.Dispose();
+                    ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
                     lib.Dispose();
                     return CONVERT_ERROR;
                 }
             }
-            else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) <= 0)
+            else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 libEntryData.Dispose();
+                ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
                 lib.Dispose();
                 return CONVERT_ERROR;
             }
