@@ -253,6 +253,21 @@ namespace LibraryManager.Tests
             Assert.Equal("Water H2O 7732185 18 17:64,18:255", ReadAndi(andiPath).Single().ToString());
         }
 
+        [Fact]
+        public void AMasslabEntryThatCannotBePutIsNotCountedAsWritten()
+        {
+            string path = WriteMasslab("t.idb", Existing);
+            LibIDStruct lib = MLap.OpenMasslabLibrary(path, 0);
+            LAPEntryStruct icis = new LAPEntryStruct { Name = "Benzene", Formula = "C6H6", CasNumber = 71432, Peaks = 1 };
+            icis.SetMasses(78, 0);
+            icis.SetIntensities(1000, 0);
+            ANDILibEntry andi = new ANDILibEntry { Name = "Benzene", Formula = "C6H6", CasNumber = 71432, Weight = 78, Peaks = 1, mass = new[] { 78 }, intensity = new[] { 1000 } };
+
+            Assert.Equal(0, WriteConversionEntry.WriteMasslabEntryFromIcis(lib, 2, new LAPIndexStruct { MolWeight = 78 }, icis));
+            Assert.False(WriteConversionEntry.WriteMasslabEntryFromAndi(ref lib, 2, andi));
+            Assert.Equal(new[] { Existing.With(Scale(Existing.Ints, 255)).ToString() }, ReadMasslab(path).Select(s => s.ToString()));
+        }
+
         private static LibraryConversionStatus StatusForm()
         {
             LibraryConversionStatus form = new LibraryConversionStatus();

@@ -684,8 +684,8 @@ namespace LibraryManager.Classes
                 }
                 try
                 {
-                    // ProcessMiPairs must return TRUE (1). Any other result triggers the finally
-                    // block, which disposes lent and throws.
+                    // ProcessMiPairs must return TRUE (1). Any other result reaches the block
+                    // below, which disposes lent and throws.
                     if (MLap.ProcessMiPairs(ref lpmasses, totalpeaks, entryNumber, ref lent) == TRUE) 
                     {
                         success = true;
@@ -695,13 +695,12 @@ namespace LibraryManager.Classes
                 {
                     lent.Dispose();
                     // Only the inner stack trace survives as the message; the original exception
-                    // type is lost. The finally block still runs after this.
+                    // type is lost.
                     throw new Exception(e.StackTrace);                    
                 }
-                finally
                 {
-                    // This runs after the catch block too, so on any failure lent is disposed a
-                    // second time and this exception replaces the one thrown in catch.
+                    // This runs only when ProcessMiPairs returned, so lent is disposed once and the
+                    // exception thrown in catch is the one that reaches the caller.
                     if (!success)
                     {
                         lent.Dispose();
@@ -709,12 +708,9 @@ namespace LibraryManager.Classes
                     }                    
                 }
                
-                // The result of PutMasslabEntry can only confirm success, which is already true at
-                // this point. A failed put still returns true.
-                if (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE)
-                {
-                    success = true;
-                }
+                // The entry counts as written only when the put succeeds.
+                success = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE);
+                lent.Dispose();
             }
             return success;
         }
@@ -805,7 +801,6 @@ namespace LibraryManager.Classes
                     lent.Dispose();
                     throw new Exception(e.StackTrace);
                 }
-                finally
                 {
                     if (succ == 0)
                     {
@@ -813,12 +808,9 @@ namespace LibraryManager.Classes
                         throw new Exception("Memory Allocation Error");
                     }
                 }
-                // A failed PutMasslabEntry does not reset succ, so a nonzero result from
-                // ProcessMiPairs is still returned.
-                if (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE)
-                {
-                    succ = 1;
-                }
+                // A failed PutMasslabEntry resets succ, so the entry is not counted as written.
+                succ = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE) ? 1 : 0;
+                lent.Dispose();
             }
             return succ;
         }
@@ -869,7 +861,6 @@ namespace LibraryManager.Classes
                     lent.Dispose();
                     throw new Exception(e.StackTrace);
                 }
-                finally
                 {
                     if (succ == 0)
                     {
@@ -878,11 +869,8 @@ namespace LibraryManager.Classes
                     }
                 }
 
-                if (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE)
-                {
-                    succ = 1;
-                }
-                // Only this path disposes lent after a successful put.
+                // As in WriteMasslabEntryFromIcis, a failed put returns 0.
+                succ = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE) ? 1 : 0;
                 lent.Dispose();
             }
             return succ;           
