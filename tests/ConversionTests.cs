@@ -254,6 +254,27 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void TheIcisWritersKeepEveryNameAndNamesLongerThan126Characters()
+        {
+            string path = WriteIcis("t.lib");
+            LAPFileStruct file = new LAPFileStruct();
+            LAPHeaderStruct header = new LAPHeaderStruct();
+            Lap.LibOpenUpdate(ref file, path, ref header);
+            string longName = new string('x', 120);
+            Func<string, string, string, string, ANDILibEntry> andi = (name, casName, other1, other2) => new ANDILibEntry
+            {
+                Name = name, CasName = casName, OtherName1 = other1, OtherName2 = other2, Formula = "C6H6", CasNumber = 71432, Weight = 78, Peaks = 1, mass = new[] { 78 }, intensity = new[] { 1000 },
+            };
+            Assert.True(WriteConversionEntry.WriteIcisEntryFromAndi(andi("Benzene", "Benzol", "Phene", "Cyclohexatriene"), file, header));
+            Assert.True(WriteConversionEntry.WriteIcisEntryFromAndi(andi(longName, "", "Benzene", ""), file, header));
+            LibEntryStruct masslab = new LibEntryStruct { Name = longName + " benzene", Formula = "C6H6", Weight = 78, CasNumber = 71432 };
+            Assert.True(WriteConversionEntry.WriteIcisEntryFromMasslab(masslab, file, ref header));
+            Lap.LibClose(ref file);
+
+            Assert.Equal(new[] { "Benzene | Benzol | Phene | Cyclohexatriene", longName + " | Benzene", longName + " benzene" }, ReadIcis(path).Select(s => s.Name));
+        }
+
+        [Fact]
         public void AMasslabEntryThatCannotBePutIsNotCountedAsWritten()
         {
             string path = WriteMasslab("t.idb", Existing);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using LibraryManager.Classes;
 using ThermoFisher.Foundation.Lap;
 using ThermoFisher.Foundation.Mlap;
 using Xunit;
@@ -224,6 +225,28 @@ namespace LibraryManager.Tests
 
                 Assert.Equal(new[] { "Benzene 78 78,52 999,200", "Benzene 78 77 999", "Toluene 92 91,92 999,600" },
                     AndiEntries(target).Select(e => e.Name.TrimEnd('\0', ' ') + " " + e.Weight + " " + string.Join(",", e.mass.Take(e.Peaks)) + " " + string.Join(",", e.intensity.Take(e.Peaks))));
+            }
+        }
+
+        [Fact]
+        public void NistToIcisAddsEachSynonymOnceToTheName()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            {
+                string path = Path.Combine(machine.Root, "t.lib");
+                LAPFileStruct file = new LAPFileStruct();
+                LAPHeaderStruct header = new LAPHeaderStruct();
+                Lap.LibOpenCreate(ref file, path, ref header, "t");
+                NISTMSCL2.SEARCH_IO searchIo = new NISTMSCL2.SEARCH_IO { libms = new NISTMSCL2.MASS_SPECTRUM(0, 0) };
+                searchIo.aux_data = new NISTMSCL2.AUX_DATA { name = "Benzene", formula = "C6H6", casno = 71432, mw = 78, synonyms = "Benzol\0Phene\0", num_synonyms = 2 };
+                searchIo.libms.num_peaks = 1;
+                searchIo.libms.mass[0] = 78;
+                searchIo.libms.abund[0] = 999;
+                int entry = 1;
+                Assert.True(WriteConversionEntry.WriteIcisEntryFromNist(ref searchIo, file, ref header, ref entry, 0));
+                Lap.LibClose(ref file);
+
+                Assert.Equal(new[] { "Benzene | Benzol | Phene 78 78" }, IcisNames(path));
             }
         }
 

@@ -338,19 +338,16 @@ namespace LibraryManager.Classes
             lapEntry.NameLength = (short)lapEntry.Name.Length;
             if (!String.IsNullOrEmpty(entry.OtherName1) && 
                 ((lapEntry.NameLength + entry.OtherName1.Length) < 251)) { 
-                // This is built from entry.Name, not from the running lapEntry.Name, so OtherName1
-                // replaces the CAS name instead of being appended to it.
-                lapEntry.Name = entry.Name + " | " + entry.OtherName1;
-                // Convert.ToSByte throws OverflowException for lengths above 127. The +1 counts
-                // the terminating null.
-                lapEntry.NameLength = (short)Convert.ToSByte(lapEntry.Name.Length + 1);  // for null terminatingt he string
+                // Appended to the running name, so the CAS name stays.
+                lapEntry.Name = lapEntry.Name + " | " + entry.OtherName1;
+                // The +1 counts the terminating null.
+                lapEntry.NameLength = (short)(lapEntry.Name.Length + 1);  // for null terminatingt he string
                }
             if (!String.IsNullOrEmpty(entry.OtherName2) && 
                 ((lapEntry.NameLength + entry.OtherName2.Length) < 251)) { 
-                // Like the line above, this starts again from entry.Name, so OtherName2 replaces
-                // OtherName1 when both fit.
-                lapEntry.Name = entry.Name + " | " + entry.OtherName2;
-                lapEntry.NameLength = (short)Convert.ToSByte(lapEntry.Name.Length + 1);
+                // Like the line above, OtherName2 is appended to the names before it.
+                lapEntry.Name = lapEntry.Name + " | " + entry.OtherName2;
+                lapEntry.NameLength = (short)(lapEntry.Name.Length + 1);
             }
             lapEntry.Formula = entry.Formula;
             int totpeaks = entry.Peaks;
@@ -390,23 +387,23 @@ namespace LibraryManager.Classes
             // intensity data, CreatePresearch builds the index from that entry, and LibAppend
             // writes both. Any step that fails stops the chain.
             if(!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, totpeaks, masses, intents))) {
-                // Every path disposes lap, the caller's file object, along with lapIndex, so the
-                // caller cannot use lap after this call. lapEntry is not disposed here.
-                lap.Dispose();
+                // Every path disposes the entry and index built here. lap is the caller's open
+                // library, which the caller keeps using for the next entry and closes itself.
+                lapEntry.Dispose();
                 lapIndex.Dispose();
                 return false;
             }
             if(!Convert.ToBoolean(Lap.CreatePresearch(ref lapIndex, ref lapEntry))) {
-                lap.Dispose();
+                lapEntry.Dispose();
                 lapIndex.Dispose();
                 return false;
             }
             if(!Convert.ToBoolean(Lap.LibAppend(ref lap, ref lheader, ref lapEntry, ref lapIndex))) {
-                lap.Dispose();
+                lapEntry.Dispose();
                 lapIndex.Dispose();
                 return false;
             }
-            lap.Dispose();
+            lapEntry.Dispose();
             lapIndex.Dispose();
             return true;
         }
@@ -437,10 +434,10 @@ namespace LibraryManager.Classes
                 lapEntry.NormInts = (short)LONGNORMALIZE;
                 lapEntry.CountedStrings = 2;
                 lapEntry.UserPtr = 0;
-                // Both length fields go through Convert.ToSByte, so a formula or name longer than
-                // 126 characters throws.
+                // The formula length goes through Convert.ToSByte, so a formula longer than 126
+                // characters throws.
                 lapEntry.FormulaLength = (short)Convert.ToSByte(lapEntry.Formula.Length + 1);
-                lapEntry.NameLength = (short)Convert.ToSByte(lapEntry.Name.Length + 1);
+                lapEntry.NameLength = (short)(lapEntry.Name.Length + 1);
 
                 // Since the entry has new information, the index compound name
                 // is a consdolidation of the information on the library entry
@@ -472,13 +469,13 @@ namespace LibraryManager.Classes
                     lapIndex.Dispose();
                     return false;
                 }              
-                // On success neither lapEntry nor lapIndex is disposed; only the failure paths
-                // dispose them.
                 if(!Convert.ToBoolean(Lap.LibAppend(ref lap, ref lheader, ref lapEntry, ref lapIndex))) {
                     lapEntry.Dispose();
                     lapIndex.Dispose();
                     return false;
                 }
+                lapEntry.Dispose();
+                lapIndex.Dispose();
                 
             }            
             return true;
@@ -547,16 +544,16 @@ namespace LibraryManager.Classes
             if (searchIO.aux_data.num_synonyms > 0)
             {
                 peakindex = 0;
-                string temp = searchIO.aux_data.synonyms;
-                // The same synonyms string is appended once for each counted synonym until the
-                // name would reach 251 characters. For example, a 10-character name plus a
-                // 100-character synonym stays at 113 after one append and 216 after two, then
-                // stops.
+                // The synonyms come one after another, each ended by a null character.
+                string[] temp = searchIO.aux_data.synonyms.Split('\0');
+                // Each counted synonym is appended in turn until the next one would bring the
+                // name to 251 characters. For example, a 10-character name plus two 100-character
+                // synonyms is 113 after one append and 216 after two.
                 while (lapEntry.Name.Length < 251)
                 {
-                    if (lapEntry.Name.Length + temp.Length >= 251)
+                    if (lapEntry.Name.Length + temp[peakindex].Length >= 251)
                         break;
-                    lapEntry.Name += " | " + temp;
+                    lapEntry.Name += " | " + temp[peakindex];
                     lapEntry.NameLength = (short)lapEntry.Name.Length;
                     peakindex++;
                     if (peakindex >= searchIO.aux_data.num_synonyms)
