@@ -196,6 +196,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    andiFile.CloseNetCDFFile();
                     icisFile.Dispose();
                     lapHead.Dispose();
                     return CONVERT_ERROR;
@@ -205,6 +206,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                andiFile.CloseNetCDFFile();
                 icisFile.Dispose();
                 lapHead.Dispose();
                 return CONVERT_ERROR;
@@ -311,6 +313,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToIcis", err.Message + Environment.NewLine + err.StackTrace);
+                // The conversion ends here as a failure; the entries written so far stay, and the
+                // libraries are closed as on an abort.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
 
             /********************************************
@@ -325,8 +333,8 @@ namespace LibraryManager
             }
             andiFile.CloseNetCDFFile();
 
-            // An aborted conversion returns without the 100% update and without the finished
-            // summary.
+            // An aborted or failed conversion returns without the 100% update and without the
+            // finished summary.
             if (operationAborted)
             {
                 icisFile.Dispose();
@@ -400,6 +408,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, "ERROR - Unable to create the MassLab library!", 0);
                     utilities.AddListString(4, "", 0);
+                    andiFile.CloseNetCDFFile();
                     return CONVERT_ERROR;
                 }
             }
@@ -407,6 +416,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, "ERROR - Unable to open the MassLab file!", 0);
                 utilities.AddListString(4, "", 0);
+                andiFile.CloseNetCDFFile();
                 return CONVERT_ERROR;
             }
 
@@ -497,6 +507,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToMasslab", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure, without presearch
+                // files.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
             
             /* Create the presearch files */
@@ -508,8 +524,8 @@ namespace LibraryManager
             /** Clean up and close interface */
             andiFile.CloseNetCDFFile();
 
-            // Closed after the presearch step. On the abort path the library is closed without
-            // presearch files being written.
+            // Closed after the presearch step. On the abort and failure paths the library is
+            // closed without presearch files being written.
             ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
 
             if (operationAborted)
@@ -598,6 +614,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, str, 0);
+                Lap.LibClose(ref icisFile);
                 icisFile.Dispose();
                 header.Dispose();
                 indx.Dispose();
@@ -678,6 +695,11 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToAndi", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                errorValue = CONVERT_ERROR;
             }
 
             /********************************************
@@ -773,6 +795,7 @@ namespace LibraryManager
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    Lap.LibClose(ref fileStruct);
                     fileStruct.Dispose();
                     header.Dispose();
                     index.Dispose();
@@ -784,6 +807,7 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, "", 0);
+                Lap.LibClose(ref fileStruct);
                 fileStruct.Dispose();
                 header.Dispose();
                 index.Dispose();
@@ -870,6 +894,12 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToMasslab", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToMasslab, the conversion ends as a failure, without
+                // presearch files.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retCode = CONVERT_ERROR;
             }
 
             /* Create the presearch files */
@@ -967,6 +997,8 @@ namespace LibraryManager
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, str, 0);
+                ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
+                lib.Dispose();
                 data.Dispose();
                 return CONVERT_ERROR;
             }
@@ -987,8 +1019,8 @@ namespace LibraryManager
             int error = 0;
             statusDivision = GetStatusDivision(totalEntries);
             int entry = firstEntry == 0 ? READLIBRARY + 1 : firstEntry;
-            // An abort sets only retError. Normal completion returns errorValue, which this
-            // routine never changes from CONVERT_COMPLETED.
+            // An abort or a failure sets only retError. Normal completion returns errorValue, which
+            // this routine never changes from CONVERT_COMPLETED.
             int retError = 0;
             bool loopingControl = true;
 
@@ -1060,6 +1092,11 @@ namespace LibraryManager
             catch (Exception err)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToAndi", err.Message + Environment.NewLine + err.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                retError = CONVERT_ERROR;
             }
 
             
@@ -1143,26 +1180,27 @@ namespace LibraryManager
 
             if (cp.ActionMode == (int)ManagerAction.CopyLibrary)
             {
-                // Here a result of 0 from the open is also treated as failure. The ANDI-to-ICIS
-                // routine rejects only negative results.
-                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) <= 0)
+                // As in the ANDI-to-ICIS routine, only a negative result from the open is a failure.
+                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
                     utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     icisFile.Dispose();
                     lapHead.Dispose();
                     libEntryData.Dispose();
+                    ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
                     lib.Dispose();
                     return CONVERT_ERROR;
                 }
             }
-            else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) <= 0)
+            else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
             {
                 utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                 utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 libEntryData.Dispose();
+                ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
                 lib.Dispose();
                 return CONVERT_ERROR;
             }
@@ -1252,6 +1290,11 @@ namespace LibraryManager
             catch (Exception err2)
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToIcis", err2.Message + Environment.NewLine + err2.StackTrace);
+                // As in ConvertFromAndiToIcis, the conversion ends as a failure.
+                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                operationAborted = true;
+                err = CONVERT_ERROR;
             }
 
             /********************************************
