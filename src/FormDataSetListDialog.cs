@@ -205,8 +205,9 @@ namespace LibraryManager
             {
                 //write the study name
                 WindowsImpersonationContext wiCtx = WindowsIdentity.Impersonate(IntPtr.Zero);
-                // Writes datasetName, which follows the last clicked row, a newly added name, or
-                // the default from Load.
+                // Writes the selected row, however it was selected (a click, the arrow keys, a
+                // newly added name or the default from Load).
+                datasetName = lstDataSet.SelectedItem.ToString();
                 LibraryManagerHelper.WriteDataSetName(datasetName);
                 wiCtx.Undo();
                 Close();

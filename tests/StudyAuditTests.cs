@@ -65,6 +65,37 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void StudyDialogStoresTheRowChosenWithTheArrowKeys()
+        {
+            string stored = LibraryManagerHelper.GetNewDataSetName;
+            try
+            {
+                using (TestEnvironment machine = new TestEnvironment())
+                {
+                    File.AppendAllText(Path.Combine(machine.AuditFolder, "studies.txt"), "Study B\n");
+                    LibraryManagerHelper.WriteDataSetName("Study A");
+
+                    FormDataSetListDialog dialog = new FormDataSetListDialog();
+                    Ui.WhenShown<FormDataSetListDialog>(shown =>
+                    {
+                        // The Down key moves the selection from the stored study to the next row
+                        // without a click.
+                        Ui.Field<ListBox>(shown, "lstDataSet").SelectedIndex = 1;
+                        Ui.Call(shown, "btnOk_Click", shown, EventArgs.Empty);
+                    });
+                    dialog.ShowDialog();
+
+                    Assert.Equal("Study B", dialog.DataSetName);
+                    Assert.Equal("Study B", LibraryManagerHelper.GetNewDataSetName);
+                }
+            }
+            finally
+            {
+                LibraryManagerHelper.WriteDataSetName(stored);
+            }
+        }
+
+        [Fact]
         public void StudyDialogRefusesBlankAndDuplicateNamesAndOkWithoutAChoiceAndExitEndsTheProgram()
         {
             using (TestEnvironment machine = new TestEnvironment())
