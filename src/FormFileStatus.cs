@@ -588,6 +588,18 @@ namespace LibraryManager
             {
                 LibraryManagerHelper.LogErrors("FormFileStatus", "CopyFile", lexe.StackTrace);
             }
+            // A file that can't be copied (locked, access denied, disk full) ends the copy, and
+            // its error replaces the "Copying" text on the label.
+            catch (IOException ioe)
+            {
+                LibraryManagerHelper.LogErrors("FormFileStatus", "CopyFile", ioe.StackTrace);
+                SetLabelText(ioe.Message);
+            }
+            catch (UnauthorizedAccessException uae)
+            {
+                LibraryManagerHelper.LogErrors("FormFileStatus", "CopyFile", uae.StackTrace);
+                SetLabelText(uae.Message);
+            }
         }
 
         /// <summary>

@@ -182,6 +182,49 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void ArchiveShowsTheErrorOfAFileThatCannotBeCopied()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            {
+                string library = machine.MakeFolder("MSSEARCH/mainlib", 1);
+                string locked = Path.Combine(library, "extra.dat");
+                File.WriteAllText(locked, "data");
+                string archive = machine.MakeFolder("archive");
+
+                string label = null;
+                string[] status = null;
+                using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    Ui.RunMainWindow(main =>
+                    {
+                        Select(main, "mainlib");
+                        Ui.WhenShown<FormArchiveLibrary>(dialog =>
+                        {
+                            Ui.Field<TextBox>(dialog, "txtTarget").Text = archive;
+                            Ui.WhenShown<FormFileStatus>(files =>
+                            {
+                                Ui.WaitFor(() =>
+                                {
+                                    System.Threading.Thread copy = Ui.Field<System.Threading.Thread>(files, "m_pCopyThread");
+                                    return copy != null && !copy.IsAlive;
+                                });
+                                Application.DoEvents();
+                                label = Ui.Field<Label>(files, "lblFileStatic").Text;
+                                status = Ui.Field<ListBox>(files, "lstFileList").Items.Cast<string>().ToArray();
+                                Ui.Call(files, "btnCancel_Click", files, EventArgs.Empty);
+                            });
+                            Ui.Call(dialog, "btnOk_Click", dialog, EventArgs.Empty);
+                        });
+                        Ui.Call(main, "btnArchive_Click", main, EventArgs.Empty);
+                    });
+                }
+
+                Assert.Contains(locked, label);
+                Assert.DoesNotContain(LibraryManagerRespource.IDS_ARCHIVE_OK, status);
+            }
+        }
+
+        [Fact]
         public void TheButtonsRefuseNoSelectionANonLibraryFolderAndAnExistingArchiveFolder()
         {
             using (TestEnvironment machine = new TestEnvironment())
