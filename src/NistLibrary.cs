@@ -301,7 +301,15 @@ namespace LibraryManager
             string folderName = Path.GetFileName(folder);
             //From WorkDir32, if not then C:\\NISTMS
 
-            string targetFolderName = m_NistPath + folderName;
+            string targetFolderName;
+            if (m_NistPath.EndsWith("\\", StringComparison.CurrentCulture))
+            {
+                targetFolderName = m_NistPath + folderName;
+            }
+            else
+            {
+                targetFolderName = m_NistPath + "\\" + folderName;
+            }
             // An existing folder is treated as already linked: only the startup file is updated
             // and no alias.msd is written.
             if(Directory.Exists(targetFolderName))
@@ -318,7 +326,7 @@ namespace LibraryManager
             {
                 Directory.CreateDirectory(targetFolderName);
             }
-            catch(LibraryManagerException ex)
+            catch(Exception ex)
             {
                 LibraryManagerHelper.LogErrors("NistLibrary","LinkLibrary",ex.StackTrace);
                 return LibraryManagerRespource.IDS_FOLDER_CREATE;
@@ -337,7 +345,7 @@ namespace LibraryManager
                 sw.Close();
                 fs.Close();
             }
-            catch(LibraryManagerException ex)
+            catch(Exception ex)
             {
                 LibraryManagerHelper.LogErrors("NistLibrary", "LinkLibrary", ex.StackTrace);
                 return LibraryManagerRespource.IDS_ALIAS_MSD;
@@ -377,7 +385,7 @@ namespace LibraryManager
                 {
                     Directory.CreateDirectory(targetFolderName);
                 }
-                catch(LibraryManagerException ex)
+                catch(Exception ex)
                 {
                     LibraryManagerHelper.LogErrors("NistLibrary","CopyLibrary",ex.StackTrace);
                     return LibraryManagerRespource.IDS_FOLDER_CREATE;
@@ -695,6 +703,8 @@ namespace LibraryManager
             catch (Exception ex)
             {
                 LibraryManagerHelper.LogErrors("NistLibrary.cs", "WriteValues", ex.Message + Environment.NewLine + ex.StackTrace);
+                // UpdateStartUpFile then reports the failure, as the old file may already be gone.
+                throw;
             }
             finally
             {

@@ -276,6 +276,32 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void StartupIniUpdateFailsWhenTheFileCannotBeWritten()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            {
+                Directory.Delete(machine.NistFolder);
+                NistLibrary nist = new NistLibrary();
+
+                Assert.False(nist.UpdateStartUpFile("lib1", "Add"));
+            }
+        }
+
+        [Fact]
+        public void AddRefusesAFileThatTakesTheLibrarysNameInTheNistFolder()
+        {
+            using (TestEnvironment machine = new TestEnvironment())
+            {
+                string source = machine.MakeFolder("elsewhere/userlib", 2);
+                File.WriteAllText(Path.Combine(machine.NistFolder, "userlib"), "x");
+                NistLibrary nist = new NistLibrary();
+
+                Assert.Equal(LibraryManagerRespource.IDS_FOLDER_CREATE, nist.LinkLibrary(source));
+                Assert.Equal(LibraryManagerRespource.IDS_FOLDER_CREATE, nist.CopyLibrary(source));
+            }
+        }
+
+        [Fact]
         public void RemoveLibraryRefusesAMissingFolderOneWithoutFilesAndOneWithSubfolders()
         {
             using (TestEnvironment machine = new TestEnvironment())
