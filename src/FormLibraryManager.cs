@@ -212,7 +212,8 @@ namespace LibraryManager
 
             // A non-zero session result is a status code. No configuration turns auditing off
             // through m_bCFR21_PART_11. A connection error only tells the user that audit entries
-            // are buffered until the connection returns.
+            // are buffered until the connection returns. A general error ends the program, as its
+            // message says.
             if (Convert.ToInt32(objAppSession.ToString(),CultureInfo.CurrentCulture) != 0)
 	        {
                 if (Convert.ToInt32(objAppSession.ToString(), CultureInfo.CurrentCulture) == CFRDBDeclarations.DatabaseServiceNoConfiguration)
@@ -238,6 +239,7 @@ namespace LibraryManager
                                     MessageBoxIcon.Warning, 
                                     MessageBoxDefaultButton.Button1, 
                                     0);
+                            System.Environment.Exit(0);
                        }
 	        }
 
@@ -383,7 +385,11 @@ namespace LibraryManager
         {
             this.Hide();
             LogSystemEvent("Application stopped");
-            ctx.Undo();//Turns back security context to before
+            // ctx is set only once InitInstance has got past the run permission.
+            if (ctx != null)
+            {
+                ctx.Undo();//Turns back security context to before
+            }
             Close();
         }
 
@@ -402,6 +408,7 @@ namespace LibraryManager
                     {
                         popup.Version = (string)AmKey.GetValue(BuildVersionInRegistry);
                         popup.BuildData = (string)AmKey.GetValue(ReleaseDataInRegistry);
+                        AmKey.Close();
                     }
                     popup.ShowDialog();
                 }
@@ -481,7 +488,10 @@ namespace LibraryManager
             RegistryKey theKey = PlatformRegistry.GetLocalMachineRegistryKey(auditingKeyToOpen, 
                                                                     permission);
 			if (theKey != null)
+			{
 				retVal = true;
+				theKey.Close();
+			}
 
             return retVal;
         }
