@@ -681,7 +681,7 @@ namespace LibraryManager.Classes
                 }
                 try
                 {
-                    // ProcessMiPairs must return TRUE (1). Any other result reaches the block
+                    // ProcessMiPairs must return TRUE (1). Any other result reaches the check
                     // below, which disposes lent and throws.
                     if (MLap.ProcessMiPairs(ref lpmasses, totalpeaks, entryNumber, ref lent) == TRUE) 
                     {
@@ -695,15 +695,13 @@ namespace LibraryManager.Classes
                     // type is lost.
                     throw new Exception(e.StackTrace);                    
                 }
+                // This runs only when ProcessMiPairs returned, so lent is disposed once and the
+                // exception thrown in catch is the one that reaches the caller.
+                if (!success)
                 {
-                    // This runs only when ProcessMiPairs returned, so lent is disposed once and the
-                    // exception thrown in catch is the one that reaches the caller.
-                    if (!success)
-                    {
-                        lent.Dispose();
-                        throw new Exception("Memory Allocation Error");
-                    }                    
-                }
+                    lent.Dispose();
+                    throw new Exception("Memory Allocation Error");
+                }                    
                
                 // The entry counts as written only when the put succeeds.
                 success = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE);
@@ -785,8 +783,8 @@ namespace LibraryManager.Classes
                 }
                 try
                 {
-                    // ProcessMiPairs returning 0 is treated as an allocation failure in the
-                    // finally block.
+                    // ProcessMiPairs returning 0 is treated as an allocation failure after the
+                    // catch block.
                     succ=MLap.ProcessMiPairs(ref lpmasses, totalpeaks, entryNumber, ref lent);
                     for (int i = 0; i < totalpeaks; i++)
                     {
@@ -798,12 +796,10 @@ namespace LibraryManager.Classes
                     lent.Dispose();
                     throw new Exception(e.StackTrace);
                 }
+                if (succ == 0)
                 {
-                    if (succ == 0)
-                    {
-                        lent.Dispose();
-                        throw new Exception("Memory Allocation Error");
-                    }
+                    lent.Dispose();
+                    throw new Exception("Memory Allocation Error");
                 }
                 // A failed PutMasslabEntry resets succ, so the entry is not counted as written.
                 succ = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE) ? 1 : 0;
@@ -858,12 +854,10 @@ namespace LibraryManager.Classes
                     lent.Dispose();
                     throw new Exception(e.StackTrace);
                 }
+                if (succ == 0)
                 {
-                    if (succ == 0)
-                    {
-                        lent.Dispose();
-                        throw new Exception("Memory Allocation Error");
-                    }
+                    lent.Dispose();
+                    throw new Exception("Memory Allocation Error");
                 }
 
                 // As in WriteMasslabEntryFromIcis, a failed put returns 0.
