@@ -116,6 +116,26 @@ namespace LibraryManager.Tests
         }
 
         [Fact]
+        public void AnAndiEntryTooLargeForTheReadBufferEndsTheConversionAsAFailure()
+        {
+            // 1025 peaks, one more than the ANDI source routines' entry buffer holds.
+            Spectrum large = new Spectrum("Large", "C6H6", 71432, 78, Enumerable.Range(10, 1025).ToArray(), Enumerable.Repeat(100, 1025).ToArray());
+            string source = WriteAndi("s.cdf", Source[0], large);
+            foreach (var run in new[] { Tuple.Create(ConvertMethods.Direction.AndiToIcis, "t.lib"), Tuple.Create(ConvertMethods.Direction.AndiToMasslab, "t.idb") })
+            {
+                ConvertParameters cp = new ConvertParameters { Direction = run.Item1, SourceFile = source, TargetFile = Path.Combine(folder, run.Item2), Title = "t" };
+                using (LibraryConversionStatus form = Ui.RunConversion(cp))
+                {
+                    Assert.Equal("ERROR: Conversion Incomplete.", Ui.Field<ListBox>(form, "lstConversion").Items.Cast<string>().Last());
+                }
+            }
+
+            Assert.Equal(new[] { "Benzene" }, ReadIcis(Path.Combine(folder, "t.lib")).Select(s => s.Name));
+            Assert.Equal(new[] { "Benzene" }, ReadMasslab(Path.Combine(folder, "t.idb")).Select(s => s.Name));
+            Assert.False(File.Exists(Path.Combine(folder, "t.idb.presearch")));
+        }
+
+        [Fact]
         public void ASourceThatCannotBeOpenedIsReportedAndTheDialogOffersDismiss()
         {
             string source = Path.Combine(folder, "missing");
