@@ -146,7 +146,7 @@ namespace LibraryManager
             //
             ash.completeness = "C1+C2";
             //
-            csh.osVersion = SetOSVersion();
+            csh.osVersion = GetOSVersion();
             csh.numberComponents = 1L;
             gsh.NumberScans = entries;
             ConvertDate();
@@ -161,45 +161,44 @@ namespace LibraryManager
         }  // fillHead
 
 
-        /// SetOSVersion( ) - 
+        /// GetOSVersion( ) - 
         /// Gets OS Name and Version 
         /// In Java you can use getProperty("os.name"), in C++ 
         /// you can use Microsoft's #define Macros to find out 
         /// what machine and operating system you are building. 
         /// It is not easy!
-        static public string SetOSVersion()
+        static public string GetOSVersion()
         {
             int major;           // Major version number
             int minor;           // Minor version number 
 
             major = Environment.OSVersion.Version.Major;
             minor = Environment.OSVersion.Version.Minor;
-            string os_version_numbers = System.String.Concat(Convert.ToString("Win NT ", System.Globalization.CultureInfo.CurrentCulture), major, minor);
-            return os_version_numbers;
-        }  // setOSVersion()
+            return System.String.Concat("Win NT ", major, minor);
+        }  // getOSVersion()
 
 
         /// <summary>
         /// Read the arrays stored in done BIG CHUNK for each scan
         /// </summary>
         /// <param name="start">Index to first group</param>
-        /// <param name="end">data size</param>
+        /// <param name="count">data size</param>
         /// <returns> >Zero  if all OK</returns>
-        public int ReadDataArrays(long start, long end)
+        public int ReadDataArrays(long start, long count)
         {
-            if (imass != null && imass.Length > 0 && VarGet("mass_values", ref imass, start, end) == FALSE)
+            if (imass != null && imass.Length > 0 && VarGet("mass_values", ref imass, start, count) == FALSE)
             {
                 return FALSE;
             }
-            if (smass != null && smass.Length > 0 && VarGet("mass_values", ref smass, start, end) == FALSE)
+            if (smass != null && smass.Length > 0 && VarGet("mass_values", ref smass, start, count) == FALSE)
             {
                 return FALSE;
             }
-            if (iintensity != null && iintensity.Length > 0 && VarGet("intensity_values", ref iintensity, start, end) == TRUE)
+            if (iintensity != null && iintensity.Length > 0 && VarGet("intensity_values", ref iintensity, start, count) == TRUE)
             {
                 return TRUE;
             }
-            if (sintensity != null && sintensity.Length > 0 && VarGet("intensity_values", ref sintensity, start, end) == TRUE)
+            if (sintensity != null && sintensity.Length > 0 && VarGet("intensity_values", ref sintensity, start, count) == TRUE)
             {
                 return TRUE;
             }
@@ -211,23 +210,23 @@ namespace LibraryManager
         /// Write the intensity and mass arrays done BIG CHUNK for each scan
         /// </summary>
         /// <param name="start">Index to first group</param>
-        /// <param name="end">Index to last group</param>
+        /// <param name="count">Number of points in the group</param>
         /// <returns>nonzero  if no error</returns>
-        public int WriteDataArrays(long start, long end)
+        public int WriteDataArrays(long start, long count)
         {
-            if (imass != null && VarPut("mass_values", imass, start, end) == (FALSE))
+            if (imass != null && VarPut("mass_values", imass, start, count) == (FALSE))
             {
                 return (FALSE);
             }
-            if (smass != null && VarPut("mass_values", smass, start, end) == (FALSE))
+            if (smass != null && VarPut("mass_values", smass, start, count) == (FALSE))
             {
                 return (FALSE);
             }
-            if (iintensity != null && VarPut("intensity_values", iintensity, start, end) != (FALSE))
+            if (iintensity != null && VarPut("intensity_values", iintensity, start, count) != (FALSE))
             {
                 return (TRUE);
             }
-            if (sintensity != null && VarPut("intensity_values", sintensity, start, end) != (FALSE))
+            if (sintensity != null && VarPut("intensity_values", sintensity, start, count) != (FALSE))
             {
                 return (TRUE);
             }
@@ -244,7 +243,7 @@ namespace LibraryManager
         /// Returns 1 on success and 0 on error
         public int DefineDimensions(long scans, long components)
         {
-            /* Define NetCDF dimensions for applications using ANIDF */
+            /* Define NetCDF dimensions for applications using ANDI */
             if (DimDef("_2_byte_string", 2, ref string_2_dim) == (FALSE))
             {
                 return (FALSE);
@@ -454,43 +453,43 @@ namespace LibraryManager
             AttGet("experiment_type", ref ash.experimentType);
             AttGet("raw_data_intensity_format", ref gsh.intensityFormat);
             VarGet("instrument_mfr", ref csh.manufacturer, start, DimSizes(1, 32));
-            long xyz = gsh.NumberScans;
-            int iamsure = AttGet("number_of_scans", ref xyz);
-            if (!Convert.ToBoolean(iamsure))
+            long numberOfScans = gsh.NumberScans;
+            int found = AttGet("number_of_scans", ref numberOfScans);
+            if (!Convert.ToBoolean(found))
             {
                 gsh.NumberScans = number_scans;
             }
             else
             {
-                gsh.NumberScans = xyz;
+                gsh.NumberScans = numberOfScans;
             }
 
             if (ash.experimentType.ToCharArray()[0] != 'L')
             {
                 return (FALSE); // not a library data set
             }
-            int vartype = VarType("mass_values");
-            switch (vartype)   // Cast the values - 4 is 32 bit int, 3 is 16 bit int
+            int massType = VarType("mass_values");
+            switch (massType)   // Cast the values - 4 is 32 bit int, 3 is 16 bit int
             {
-                case 4:
+                case (int)NcType.NC_INT:
                     if ((imass = new int[25000]) == null)
                         return (FALSE);
                     break;
-                case 3:
+                case (int)NcType.NC_SHORT:
                     if ((smass = new short[25000]) == null)
                         return (FALSE);
                     break;
                 default:
                     return (FALSE);
             }
-            int vartype1 = VarType("intensity_values");
-            switch (vartype1)
+            int intensityType = VarType("intensity_values");
+            switch (intensityType)
             {
-                case 4:
+                case (int)NcType.NC_INT:
                     if ((iintensity = new int[25000]) == null)
                         return (FALSE);
                     break;
-                case 3:
+                case (int)NcType.NC_SHORT:
                     if ((sintensity = new short[25000]) == null)
                         return (FALSE);
                     break;
@@ -540,7 +539,7 @@ namespace LibraryManager
                 {
                     smass[n] = (short)entry.mass[n];
                     sintensity[n] = (short)entry.intensity[n];
-                    total_intensity += (double)sintensity[n];
+                    total_intensity += sintensity[n];
                 }
                 dsh.TotalIntensity = total_intensity;
             }
@@ -557,7 +556,7 @@ namespace LibraryManager
             {
                 return (FALSE);
             }
-            if (VarPut("entry_name", lsh.Name, start, DimSizes(1L, (int)lsh.Name.Length + 1)) == FALSE)
+            if (VarPut("entry_name", lsh.Name, start, DimSizes(1L, lsh.Name.Length + 1)) == FALSE)
             {
                 return (FALSE);
             }
@@ -603,7 +602,7 @@ namespace LibraryManager
             long[] start = new long[2];  // <-- This was originally has a value of (0, 0) in PBDLL 
             start[0] = 0L;
             start[1] = 0L;
-            int dimid = 0;
+            int varid = 0;
             // This will be (0, 0) for a library/***/
             if (AttPut("dataset_completeness", ash.completeness) == FALSE)
             {
@@ -705,36 +704,36 @@ namespace LibraryManager
             {
                 return (FALSE);
             }
-            if (VarDef("total_intensity", scans_dim, ref dimid, NcType.NcDouble) == FALSE)
+            if (VarDef("total_intensity", scans_dim, ref varid, NcType.NcDouble) == FALSE)
             {
                 return (FALSE);
             }
 
-            if (AttPut("units", dimid, gsh.TotalIntensityUnits, 80) == FALSE)
+            if (AttPut("units", varid, gsh.TotalIntensityUnits, 80) == FALSE)
             {
                 return (FALSE);
             }
-            if (VarDef("mass_values", cdf_points_dim, ref dimid, NcType.NcShort) == FALSE)
+            if (VarDef("mass_values", cdf_points_dim, ref varid, NcType.NcShort) == FALSE)
             {
                 return (FALSE);
             }
-            if (AttPut("scale_factor", dimid, gsh.MassScaleFactor) == FALSE)
+            if (AttPut("scale_factor", varid, gsh.MassScaleFactor) == FALSE)
             {
                 return (FALSE);
             }
-            if (AttPut("units", dimid, gsh.MassUnits, 80) == FALSE)
+            if (AttPut("units", varid, gsh.MassUnits, 80) == FALSE)
             {
                 return (FALSE);
             }
-            if (VarDef("intensity_values", cdf_points_dim, ref dimid, NcType.NcShort) == FALSE)
+            if (VarDef("intensity_values", cdf_points_dim, ref varid, NcType.NcShort) == FALSE)
             {
                 return (FALSE);
             }
-            if (AttPut("scale_factor", dimid, gsh.IntensityScaleFactor) == FALSE)
+            if (AttPut("scale_factor", varid, gsh.IntensityScaleFactor) == FALSE)
             {
                 return (FALSE);
             }
-            if (AttPut("units", dimid, gsh.IntensityUnits, 80) == FALSE)
+            if (AttPut("units", varid, gsh.IntensityUnits, 80) == FALSE)
             {
                 return (FALSE);
             }

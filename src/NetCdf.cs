@@ -68,7 +68,7 @@ namespace LibraryManager
             // or set Id to -1 first.
             if (id > BLANK_ID)
             {
-                return -1;
+                return BLANK_ID;
             }
             // Write mode always creates the file with NcCreate rather than opening an existing
             // one, and the new file starts in define mode.
@@ -76,7 +76,7 @@ namespace LibraryManager
             {
                 if (NetCDF.NcCreate(nc_filename, NC_WRITE, ref id) != NC_NOERR)
                 {
-                    return -1;
+                    return BLANK_ID;
                 }
                 nc_state = NetCdf.DEFINE_MODE;
                 // Fill is switched off only once an id was obtained; the return of SetFillMode is
@@ -91,7 +91,7 @@ namespace LibraryManager
             {
                 if (NetCDF.NcOpen(nc_filename, NC_NOWRITE, ref id) != NC_NOERR)
                 {
-                    return -1;
+                    return BLANK_ID;
                 }
                 // A read-only file starts in data mode, so reads need no enddef.
                 nc_state = NetCdf.DATA_MODE;
@@ -100,7 +100,7 @@ namespace LibraryManager
             {
                 id = BLANK_ID;
                 nc_state = 0;
-                return -1;
+                return BLANK_ID;
             }
             return id;
         }
@@ -228,8 +228,7 @@ namespace LibraryManager
 
         public static string NetCDFVersion()
         {
-            string version = NetCDF.NcInqLibvers();
-            return version;
+            return NetCDF.NcInqLibvers();
         }
         /// <summary>
         /// Returns the variable's NcType as an int, or -1 when no file is open, the name is empty
@@ -243,19 +242,19 @@ namespace LibraryManager
             }
 
             NcType dataType = NcType.NC_INT;
-            int in_varid = BLANK_ID;
-            int global_natts = 0;
-            int[] list = new int[MAX_VAR_DIMS];
-            int global_ndims = 0;
-            string global_name = string.Empty;
+            int varid = BLANK_ID;
+            int ndims = 0;
+            int[] dimids = new int[MAX_VAR_DIMS];
+            int natts = 0;
+            string varName = string.Empty;
 
-            if (NetCDF.NcInqVarid(id, keyField, ref in_varid) != NC_NOERR)
+            if (NetCDF.NcInqVarid(id, keyField, ref varid) != NC_NOERR)
             {
                 return BLANK_ID;
             }
 
             // The result of NcInqVar is not checked; if it fails, the NC_INT default is returned.
-            NetCDF.NcInqVar(this.id, in_varid, ref global_name, ref dataType, ref global_natts, ref list, ref global_ndims);
+            NetCDF.NcInqVar(this.id, varid, ref varName, ref dataType, ref ndims, ref dimids, ref natts);
 
             return (int)dataType;
         }
@@ -323,16 +322,16 @@ namespace LibraryManager
             {
                 return FALSE;
             }
-            int dims = 0;
-            if (NetCDF.NcInqDimid(id, ref keyField, ref dims) != NC_NOERR)
+            int dimid = 0;
+            if (NetCDF.NcInqDimid(id, ref keyField, ref dimid) != NC_NOERR)
             {
                 return FALSE;
             }
-            int in_size = (int)size;
+            int length = (int)size;
             string dimName = new string(' ', NC_MAX_NAME);
-            if (NetCDF.NcInqDim(id, dims, ref dimName, ref in_size) == NC_NOERR)
+            if (NetCDF.NcInqDim(id, dimid, ref dimName, ref length) == NC_NOERR)
             {
-                size = in_size;
+                size = length;
                 return TRUE;
             }
             return FALSE;
@@ -353,10 +352,10 @@ namespace LibraryManager
             {
                 return FALSE;
             }
-            int if_size = (int)size;
-            if (NetCDF.NcInqDim(this.id, dimid, ref dimname, ref if_size) == NC_NOERR)
+            int length = (int)size;
+            if (NetCDF.NcInqDim(this.id, dimid, ref dimname, ref length) == NC_NOERR)
             {
-                size = (int)if_size;
+                size = length;
                 return TRUE;
             }
             return FALSE;
@@ -375,7 +374,7 @@ namespace LibraryManager
             int sizeOut = (int)size;
             if (NetCDF.NcInqDim(this.id, dimid, ref keyField, ref sizeOut) == NC_NOERR)
             {
-                size = (int)sizeOut;
+                size = sizeOut;
                 return TRUE;
             }
             return FALSE;
@@ -409,7 +408,7 @@ namespace LibraryManager
         /// Unlike the global overload, a zero-length attribute returns FALSE and leaves value
         /// unchanged.
         /// </summary>
-        public int AttGet(string keyField, int globalId, ref string value)
+        public int AttGet(string keyField, int varid, ref string value)
         {
             if ((id == BLANK_ID) || string.IsNullOrEmpty(keyField))
             {
@@ -417,14 +416,14 @@ namespace LibraryManager
             }
             int length = 0;
             NcType dataType = NcType.NC_INT;
-            if (NetCDF.NcInqAtt(this.id, globalId, keyField, ref dataType, ref length) != NC_NOERR)
+            if (NetCDF.NcInqAtt(this.id, varid, keyField, ref dataType, ref length) != NC_NOERR)
             {
                 return FALSE;
             }
             string retVal = new string(' ', length);
             if (length > 0)
             {
-                if (NetCDF.NcGetAttText(this.id, globalId, keyField, ref retVal) != NC_NOERR)
+                if (NetCDF.NcGetAttText(this.id, varid, keyField, ref retVal) != NC_NOERR)
                 {
                     return FALSE;
                 }
@@ -434,13 +433,13 @@ namespace LibraryManager
             return FALSE;
         }
 
-        public int AttGet(string keyField, int globalId, ref short value)
+        public int AttGet(string keyField, int varid, ref short value)
         {
-            if (AttInquire(keyField, globalId) == FALSE)
+            if (AttInquire(keyField, varid) == FALSE)
             {
                 return FALSE;
             }
-            if (NetCDF.NcGetAttShort(id, globalId, keyField, ref value) == NC_NOERR)
+            if (NetCDF.NcGetAttShort(id, varid, keyField, ref value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -463,16 +462,16 @@ namespace LibraryManager
         /// <summary>
         /// The attribute is read as int and widened into value; value is unchanged on failure.
         /// </summary>
-        public int AttGet(string keyField, int globalId, ref long value)
+        public int AttGet(string keyField, int varid, ref long value)
         {
-            if (AttInquire(keyField, globalId) == FALSE)
+            if (AttInquire(keyField, varid) == FALSE)
             {
                 return FALSE;
             }
 
             // The incoming value is narrowed to int only to seed the buffer the library fills.
             int retVal = (int)value;
-            if (NetCDF.NcGetAttLong(this.id, globalId, keyField, ref retVal) == NC_NOERR)
+            if (NetCDF.NcGetAttLong(this.id, varid, keyField, ref retVal) == NC_NOERR)
             {
                 value = retVal;
                 return TRUE;
@@ -497,13 +496,13 @@ namespace LibraryManager
         }
 
 
-        public int AttGet(string keyField, int globalId, ref float value)
+        public int AttGet(string keyField, int varid, ref float value)
         {
-            if (AttInquire(keyField, globalId) == FALSE)
+            if (AttInquire(keyField, varid) == FALSE)
             {
                 return FALSE;
             }
-            if (NetCDF.NcGetAttFloat(this.id, globalId, keyField, ref value) == NC_NOERR)
+            if (NetCDF.NcGetAttFloat(this.id, varid, keyField, ref value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -524,14 +523,14 @@ namespace LibraryManager
             return FALSE;
         }
 
-        public int AttGet(string keyField, int globalId, ref double value)
+        public int AttGet(string keyField, int varid, ref double value)
         {
-            if (AttInquire(keyField, globalId) == FALSE)
+            if (AttInquire(keyField, varid) == FALSE)
             {
                 return FALSE;
             }
 
-            if (NetCDF.NcGetAttDouble(this.id, globalId, keyField, ref value) == NC_NOERR)
+            if (NetCDF.NcGetAttDouble(this.id, varid, keyField, ref value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -555,7 +554,7 @@ namespace LibraryManager
         /// Stores a text attribute with a count one larger than the string, so "abc" is written
         /// with length 4. A null or empty value writes nothing and returns FALSE.
         /// </summary>
-        public int AttPut(string keyField, int globalId, ref string value)
+        public int AttPut(string keyField, int varid, ref string value)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
@@ -563,7 +562,7 @@ namespace LibraryManager
             }
             if (!string.IsNullOrEmpty(keyField) && !string.IsNullOrEmpty(value))
             {
-                if (NetCDF.NcPutAttText(this.id, globalId, keyField, value.Length + 1, value) == NC_NOERR)
+                if (NetCDF.NcPutAttText(this.id, varid, keyField, value.Length + 1, value) == NC_NOERR)
                 {
                     return TRUE;
                 }
@@ -574,13 +573,13 @@ namespace LibraryManager
         /// Writes exactly length characters, so the caller controls whether a terminator is
         /// counted.
         /// </summary>
-        public int AttPut(string keyField, int globalId, string value, int length)
+        public int AttPut(string keyField, int varid, string value, int length)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttText(this.id, globalId, keyField, length, value) == NC_NOERR)
+            if (NetCDF.NcPutAttText(this.id, varid, keyField, length, value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -621,25 +620,25 @@ namespace LibraryManager
         /// Each numeric AttPut writes a single value unless a length overload passes another count,
         /// with the value typed as NC_SHORT, NC_INT, NC_FLOAT or NC_DOUBLE.
         /// </summary>
-        public int AttPut(string keyField, int globalId, ref short value)
+        public int AttPut(string keyField, int varid, ref short value)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttShort(this.id, globalId, keyField, NcType.NC_SHORT, 1, value) == NC_NOERR)
+            if (NetCDF.NcPutAttShort(this.id, varid, keyField, NcType.NC_SHORT, 1, value) == NC_NOERR)
             {
                 return TRUE;
             }
             return FALSE;
         }
-        public int AttPut(string keyField, int globalId, short value, int length)
+        public int AttPut(string keyField, int varid, short value, int length)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttShort(this.id, globalId, keyField, NcType.NC_SHORT, length, value) == NC_NOERR)
+            if (NetCDF.NcPutAttShort(this.id, varid, keyField, NcType.NC_SHORT, length, value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -674,27 +673,25 @@ namespace LibraryManager
         /// The long value is narrowed to int and stored as NC_INT, so values outside the int range
         /// do not round-trip.
         /// </summary>
-        public int AttPut(string keyField, int globalId, long value)
+        public int AttPut(string keyField, int varid, long value)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            int retVal = (int)value;
-            if (NetCDF.NcPutAttLong(this.id, globalId, keyField, NcType.NC_INT, 1, retVal) == NC_NOERR)
+            if (NetCDF.NcPutAttLong(this.id, varid, keyField, NcType.NC_INT, 1, (int)value) == NC_NOERR)
             {
                 return TRUE;
             }
             return FALSE;
         }
-        public int AttPut(string keyField, int globalId, long value, int length)
+        public int AttPut(string keyField, int varid, long value, int length)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            int retVal = (int)value;
-            if (NetCDF.NcPutAttLong(this.id, globalId, keyField, NcType.NC_INT, length, retVal) == NC_NOERR)
+            if (NetCDF.NcPutAttLong(this.id, varid, keyField, NcType.NC_INT, length, (int)value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -729,25 +726,25 @@ namespace LibraryManager
             return FALSE;
         }
 
-        public int AttPut(string keyField, int globalId, float value)
+        public int AttPut(string keyField, int varid, float value)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttFloat(this.id, globalId, keyField, NcType.NC_FLOAT, 1, value) == NC_NOERR)
+            if (NetCDF.NcPutAttFloat(this.id, varid, keyField, NcType.NC_FLOAT, 1, value) == NC_NOERR)
             {
                 return TRUE;
             }
             return FALSE;
         }
-        public int AttPut(string keyField, int globalId, float value, int length)
+        public int AttPut(string keyField, int varid, float value, int length)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttFloat(this.id, globalId, keyField, NcType.NC_FLOAT, length, value) == NC_NOERR)
+            if (NetCDF.NcPutAttFloat(this.id, varid, keyField, NcType.NC_FLOAT, length, value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -778,25 +775,25 @@ namespace LibraryManager
             return FALSE;
         }
 
-        public int AttPut(string keyField, int globalId, double value)
+        public int AttPut(string keyField, int varid, double value)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttDouble(this.id, globalId, keyField, NcType.NC_DOUBLE, 1, value) == NC_NOERR)
+            if (NetCDF.NcPutAttDouble(this.id, varid, keyField, NcType.NC_DOUBLE, 1, value) == NC_NOERR)
             {
                 return TRUE;
             }
             return FALSE;
         }
-        public int AttPut(string keyField, int globalId, double value, int length)
+        public int AttPut(string keyField, int varid, double value, int length)
         {
             if ((this.id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != NetCdf.DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcPutAttDouble(this.id, globalId, keyField, NcType.NC_DOUBLE, length, value) == NC_NOERR)
+            if (NetCDF.NcPutAttDouble(this.id, varid, keyField, NcType.NC_DOUBLE, length, value) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -863,27 +860,27 @@ namespace LibraryManager
         }
 
         /// <summary>
-        /// Returns the new variable id through globalId.
+        /// Returns the new variable id through varid.
         /// </summary>
-        public int VarDef(string keyField, int dims, int ndims, ref int globalId, NcType type)
+        public int VarDef(string keyField, int dims, int ndims, ref int varid, NcType type)
         {
             if ((id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcDefVar(this.id, keyField, type, ndims, dims, ref globalId) == NC_NOERR)
+            if (NetCDF.NcDefVar(this.id, keyField, type, ndims, dims, ref varid) == NC_NOERR)
             {
                 return TRUE;
             }
             return FALSE;
         }
-        public int VarDef(string keyField, int dims, ref int globalId, NcType type)
+        public int VarDef(string keyField, int dims, ref int varid, NcType type)
         {
             if ((id == BLANK_ID) || string.IsNullOrEmpty(keyField) || (SetNetCDFState(NetCdf.DEFINE_MODE) != DEFINE_MODE))
             {
                 return FALSE;
             }
-            if (NetCDF.NcDefVar(this.id, keyField, type, 1, dims, ref globalId) == NC_NOERR)
+            if (NetCDF.NcDefVar(this.id, keyField, type, 1, dims, ref varid) == NC_NOERR)
             {
                 return TRUE;
             }
@@ -973,10 +970,10 @@ namespace LibraryManager
         }
 
         /// <summary>
-        /// The range arguments are passed straight through as start and end; a null array returns
+        /// The range arguments are passed straight through as start and count; a null array returns
         /// FALSE without reading.
         /// </summary>
-        public int VarGet(string keyField, ref short[] value, long start, long end)
+        public int VarGet(string keyField, ref short[] value, long start, long count)
         {
             if (SetNetCDFState(NetCdf.DATA_MODE) != NetCdf.DATA_MODE)
             {
@@ -990,7 +987,7 @@ namespace LibraryManager
             }
             if (value != null)
             {
-                if (NetCDF.NcGetVaraShort(this.id, varid, (int)start, (int)end, ref value) == NC_NOERR)
+                if (NetCDF.NcGetVaraShort(this.id, varid, (int)start, (int)count, ref value) == NC_NOERR)
                 {
                     return TRUE;
                 }
@@ -1056,10 +1053,10 @@ namespace LibraryManager
         }
 
         /// <summary>
-        /// Reads one value at start and returns it through size; this overload skips the name check
+        /// Reads one value at start and returns it through value; this overload skips the name check
         /// in VarInquire and uses NcInqVarid directly.
         /// </summary>
-        public int VarGet(string keyField, long start, ref long size)
+        public int VarGet(string keyField, long start, ref long value)
         {
             if (SetNetCDFState(NetCdf.DATA_MODE) != NetCdf.DATA_MODE)
             {
@@ -1070,10 +1067,10 @@ namespace LibraryManager
             {
                 return FALSE;
             }
-            int recordValue = (int)size;
+            int recordValue = (int)value;
             if (NetCDF.NcGetVar1Long(this.id, varid, (int)start, ref recordValue) == NC_NOERR)
             {
-                size = recordValue;
+                value = recordValue;
                 return TRUE;
             }
             return FALSE;

@@ -291,7 +291,7 @@ namespace LibraryManager.Classes
         public string IntensityUnits { get { return m_intensity_units; } set { m_intensity_units = value; } }
 
         /// <summary>
-        ///     TNTensityUnits holds a units string for the Total Intensity array
+        ///     TotalIntensityUnits holds a units string for the Total Intensity array
         /// </summary>
         public string TotalIntensityUnits { get { return m_total_intensity_units; } set { m_total_intensity_units = value; } }
 
