@@ -21,8 +21,8 @@ namespace LibraryManager
         private const int MAX_PEAKS = 1024;
         private const int FALSE = 0;
         /// <summary>
-        /// An action mode of 1 means an existing MassLab target is opened. Any other value creates
-        /// a new one.
+        /// An action mode of 1 means an existing target library is opened and appended to. The ICIS
+        /// routines create a new one for any other value.
         /// </summary>
         private const short APPEND_LIBRARY = 1;
         private const int CONVERT_ERROR = 1;
@@ -160,7 +160,6 @@ namespace LibraryManager
             int              count;                     /** Number of entries converted */
             int              error;                     /** Number of entries that failed */
             float            percent;                   /** Percent of the conversion completed */
-            bool             goodEntry;                 /** Indicate if the entry converted and written successfully */
             bool             loopingControl;
             int              retCode;
             bool             operationAborted = false;
@@ -175,8 +174,8 @@ namespace LibraryManager
             // InitializeANDI reports; any other is kept as the last entry to read.
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 return CONVERT_ERROR;
@@ -188,14 +187,14 @@ namespace LibraryManager
             int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
             totalEntries = cp.LastEntry - entry + 1;
 
-            // Only CopyLibrary appends to an existing ICIS library. Every other action mode
+            // Only APPEND_LIBRARY appends to an existing ICIS library. Every other action mode
             // creates a new library titled cp.Title and replaces any existing one.
-            if (cp.ActionMode == (int)ConvertMethods.ManagerAction.CopyLibrary)
+            if (cp.ActionMode == APPEND_LIBRARY)
             {
                 if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
-                    utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                    utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     andiFile.CloseNetCDFFile();
                     icisFile.Dispose();
                     lapHead.Dispose();
@@ -204,8 +203,8 @@ namespace LibraryManager
             }
             else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 andiFile.CloseNetCDFFile();
                 icisFile.Dispose();
                 lapHead.Dispose();
@@ -218,8 +217,8 @@ namespace LibraryManager
 
             if (andiData.mass == null)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to access the memory needed!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to access the memory needed!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 return CONVERT_ERROR;
@@ -229,8 +228,8 @@ namespace LibraryManager
 
             if (andiData.intensity == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to access the memory needed!", 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to access the memory needed!", 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 return CONVERT_ERROR;
@@ -241,7 +240,7 @@ namespace LibraryManager
              ********************************************/
 
             str = Convert.ToString("Started the conversion on ", CultureInfo.CurrentCulture) + Utilities.ConvertTime() + Convert.ToString(", please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -262,12 +261,12 @@ namespace LibraryManager
                     {
                         loopingControl = false;
                     }
-                    else if (andiFile.ReadLibraryEntry(Convert.ToInt64(entry), ref andiData) == FALSE)
+                    else if (andiFile.ReadLibraryEntry(entry, ref andiData) == FALSE)
                     {
                         loopingControl = false;
                     }
                     /** Write entry into an ICIS library */
-                    else if ((goodEntry = WriteConversionEntry.WriteIcisEntryFromAndi(andiData, icisFile, lapHead)) == true)
+                    else if (WriteConversionEntry.WriteIcisEntryFromAndi(andiData, icisFile, lapHead) == true)
                     {
                         ++count;
                     }
@@ -275,7 +274,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry", CultureInfo.CurrentCulture) + entry.ToString(CultureInfo.CurrentCulture);
                         ++error;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -315,8 +314,8 @@ namespace LibraryManager
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToIcis", err.Message + Environment.NewLine + err.StackTrace);
                 // The conversion ends here as a failure; the entries written so far stay, and the
                 // libraries are closed as on an abort.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
                 retCode = CONVERT_ERROR;
             }
@@ -375,12 +374,10 @@ namespace LibraryManager
             LibIDStruct lib;
             ANDIFile andiFile;
             int error;
-            bool goodEntry;                 
             ANDILibEntry andiData = new ANDILibEntry();
 
-            // Starts this conversion's output with a separator line before anything else is
-            // reported.
-            utilities.AddListString(0, string.Empty, 0);
+            // An empty progress message at 0 percent. The status form shows nothing for it.
+            utilities.AddListString((int)StatusType.PROGRESSBAR, string.Empty, 0);
 
             endEntry = cp.LastEntry;
 
@@ -390,8 +387,8 @@ namespace LibraryManager
 
             if ((andiFile = Utilities.InitializeANDI(cp.SourceFile, ref totalEntries, READLIBRARY)) == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to open the ANDI file!", 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to open the ANDI file!", 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 return CONVERT_ERROR;
             }
 
@@ -401,21 +398,21 @@ namespace LibraryManager
 
             // This compares against REPLACE_LIBRARY, so 0 creates the MassLab library and any
             // other action mode opens an existing one. That differs from the ICIS targets, which
-            // test for CopyLibrary.
+            // test for APPEND_LIBRARY.
             if (cp.ActionMode == REPLACE_LIBRARY)
             {
                 if ((lib = MLap.CreateMasslabLibrary(cp.TargetFile, cp.Title)) == null)
                 {
-                    utilities.AddListString(1, "ERROR - Unable to create the MassLab library!", 0);
-                    utilities.AddListString(4, "", 0);
+                    utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to create the MassLab library!", 0);
+                    utilities.AddListString((int)StatusType.RESET, "", 0);
                     andiFile.CloseNetCDFFile();
                     return CONVERT_ERROR;
                 }
             }
-            else if ((lib = MLap.OpenMasslabLibrary(cp.TargetFile, READLIBRARY + 1)) == null)
+            else if ((lib = MLap.OpenMasslabLibrary(cp.TargetFile, (int)msmslab_iostatus_type.MSMSLAB_IOSTATUS_READWRITE)) == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to open the MassLab file!", 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to open the MassLab file!", 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 andiFile.CloseNetCDFFile();
                 return CONVERT_ERROR;
             }
@@ -424,8 +421,8 @@ namespace LibraryManager
 
             if (andiData.mass == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to access the memory needed!", 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to access the memory needed!", 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 return CONVERT_ERROR;
             }
 
@@ -433,13 +430,13 @@ namespace LibraryManager
 
             if (andiData.intensity == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to access the memory needed!", 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to access the memory needed!", 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 return CONVERT_ERROR;
             }
 
             str = Convert.ToString("Started the conversion on ", CultureInfo.CurrentCulture) + Utilities.ConvertTime() + Convert.ToString(", please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(READLIBRARY + 1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -465,7 +462,7 @@ namespace LibraryManager
                         loopingControl = false;
                     }
                     /** Write entry into a MassLab library */
-                    else if ((goodEntry = WriteConversionEntry.WriteMasslabEntryFromAndi(ref lib, entry, andiData)) == true)
+                    else if (WriteConversionEntry.WriteMasslabEntryFromAndi(ref lib, entry, andiData) == true)
                     {
                         count++;
                     }
@@ -473,7 +470,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry ", CultureInfo.CurrentCulture) + entry.ToString(CultureInfo.CurrentCulture);
                         error++;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -483,7 +480,7 @@ namespace LibraryManager
 
                     if (Convert.ToBoolean((count + error) % statusDivision) == false)
                     {
-                        percent = Convert.ToSingle(100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries)));
+                        percent = 100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries));
                         utilities.UpdateConvertStatus(percent, totalEntries);
                     }
 
@@ -509,8 +506,8 @@ namespace LibraryManager
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromAndiToMasslab", err.Message + Environment.NewLine + err.StackTrace);
                 // As in ConvertFromAndiToIcis, the conversion ends as a failure, without presearch
                 // files.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
                 retCode = CONVERT_ERROR;
             }
@@ -518,7 +515,7 @@ namespace LibraryManager
             /* Create the presearch files */
             if (operationAborted == false && Convert.ToBoolean(MLap.WriteMasslabPresearchFiles(ref lib)) == false)
             {
-                utilities.AddListString(1, Convert.ToString("\tERROR - Unable to create the presearch files!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("\tERROR - Unable to create the presearch files!", CultureInfo.CurrentCulture), 0);
             }
 
             /** Clean up and close interface */
@@ -566,7 +563,6 @@ namespace LibraryManager
             int              count;                     /** Number of entries converted */
             int              error;                     /** Number of entries that failed */
             float            percent;                   /** Percent of the conversion completed */
-            bool             goodEntry;                 /** Indicate if the entry converted and written successfully */
             bool             loopingControl;
             bool             operationAborted = false;
 
@@ -576,8 +572,8 @@ namespace LibraryManager
 
             if (Lap.LibOpenRead(ref icisFile, cp.SourceFile, ref header) < 0)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, str, 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, str, 0);
                 icisFile.Dispose();
                 header.Dispose();
                 indx.Dispose();
@@ -610,10 +606,10 @@ namespace LibraryManager
              * Open the ANDI file
              ********************************************/
 
-            if ((andiFile = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, READLIBRARY + 1)) == null)
+            if ((andiFile = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, (int)Utilities.FileType.ANDI)) == null)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, str, 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, str, 0);
                 Lap.LibClose(ref icisFile);
                 icisFile.Dispose();
                 header.Dispose();
@@ -627,7 +623,7 @@ namespace LibraryManager
              ********************************************/
 
             str = Convert.ToString("Started the conversion on " + Utilities.ConvertTime() + ", please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(READLIBRARY + 1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -653,7 +649,7 @@ namespace LibraryManager
                         loopingControl = false;
                     }
                     /** Write entry into an ANDI library */
-                    else if ((goodEntry = Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromIcis(andiFile, indx, lapData, count))) == true)
+                    else if (Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromIcis(andiFile, indx, lapData, count)) == true)
                     {
                         ++count;
                     }
@@ -661,7 +657,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry ", CultureInfo.CurrentCulture) + entry + Convert.ToString("!", CultureInfo.CurrentCulture);
                         ++error;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -671,7 +667,7 @@ namespace LibraryManager
 
                     if ((Convert.ToBoolean((count + error) % statusDivision)) == false)
                     {
-                        percent = Convert.ToSingle(100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries)));
+                        percent = 100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries));
                         utilities.UpdateConvertStatus(percent, totalEntries);
                     }
                     
@@ -696,8 +692,8 @@ namespace LibraryManager
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToAndi", err.Message + Environment.NewLine + err.StackTrace);
                 // As in ConvertFromAndiToIcis, the conversion ends as a failure.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
                 errorValue = CONVERT_ERROR;
             }
@@ -746,7 +742,6 @@ namespace LibraryManager
             LAPIndexStruct index = new LAPIndexStruct();           /** index record structure */
             LAPEntryStruct data = new LAPEntryStruct();        /** Data structure containing the section specified in the index */
             LibIDStruct lib;                               /** Library table and file information                        */
-            int statusValue;
             string str;
             int firstEntry;
 
@@ -756,8 +751,8 @@ namespace LibraryManager
 
             if (Lap.LibOpenRead(ref fileStruct, cp.SourceFile, ref header) < 0)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 fileStruct.Dispose();
                 header.Dispose();
                 index.Dispose();
@@ -793,8 +788,8 @@ namespace LibraryManager
             {
                 if ((lib = MLap.CreateMasslabLibrary(cp.TargetFile, cp.Title)) == null)
                 {
-                    utilities.AddListString(1, Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
-                    utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to create the MassLab library!", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     Lap.LibClose(ref fileStruct);
                     fileStruct.Dispose();
                     header.Dispose();
@@ -803,10 +798,10 @@ namespace LibraryManager
                     return CONVERT_ERROR;
                 }
             }
-            else if ((lib = MLap.OpenMasslabLibrary(cp.TargetFile, READLIBRARY + 1)) == null)
+            else if ((lib = MLap.OpenMasslabLibrary(cp.TargetFile, (int)msmslab_iostatus_type.MSMSLAB_IOSTATUS_READWRITE)) == null)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the MassLab file!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 Lap.LibClose(ref fileStruct);
                 fileStruct.Dispose();
                 header.Dispose();
@@ -820,7 +815,7 @@ namespace LibraryManager
              ********************************************/
 
             str = Convert.ToString("Started the conversion on " + Utilities.ConvertTime() + " , please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -848,7 +843,7 @@ namespace LibraryManager
                         loopingControl = false;
                     }
                     /** Write entry into the output Masslab library */
-                    else if ((statusValue = WriteConversionEntry.WriteMasslabEntryFromIcis(lib, entry, index, data)) == 1)
+                    else if (WriteConversionEntry.WriteMasslabEntryFromIcis(lib, entry, index, data) == 1)
                     {
                         count++;
                     }
@@ -856,7 +851,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry ", CultureInfo.CurrentCulture) + entry + Convert.ToString("!", CultureInfo.CurrentCulture);
                         error++;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -866,7 +861,7 @@ namespace LibraryManager
 
                     if (Convert.ToBoolean((count + error) % statusDivision) == false)
                     {
-                        float percent = Convert.ToSingle(100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries)));
+                        float percent = 100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries));
                         utilities.UpdateConvertStatus(percent, totalEntries);
                     }
 
@@ -896,8 +891,8 @@ namespace LibraryManager
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromIcisToMasslab", err.Message + Environment.NewLine + err.StackTrace);
                 // As in ConvertFromAndiToMasslab, the conversion ends as a failure, without
                 // presearch files.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
                 retCode = CONVERT_ERROR;
             }
@@ -905,7 +900,7 @@ namespace LibraryManager
             /* Create the presearch files */
             if (operationAborted == false && Convert.ToBoolean(MLap.WriteMasslabPresearchFiles(ref lib)) == false)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to create the presearch files!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to create the presearch files!", CultureInfo.CurrentCulture), 0);
             }
 
             /* Clean up and close interface */
@@ -948,8 +943,6 @@ namespace LibraryManager
         public static int ConvertFromMasslabToAndi(ConvertParameters cp)
         {
             /** declarations */
-            int errorValue = CONVERT_COMPLETED;            /* Every function return value                  */
-
             ANDIFile andiFile;
             LibIDStruct lib;
             LibEntryStruct data = new LibEntryStruct();                /** Data structure containing the section specified in the index */
@@ -961,8 +954,8 @@ namespace LibraryManager
              ********************************************/
             if ((lib = MLap.OpenMasslabLibrary(cp.SourceFile, READLIBRARY)) == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to open the MasLab file!", 0);
-                utilities.AddListString(4, str, 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to open the MasLab file!", 0);
+                utilities.AddListString((int)StatusType.RESET, str, 0);
                 data.Dispose();
                 return CONVERT_ERROR;
             }
@@ -993,10 +986,10 @@ namespace LibraryManager
              ********************************************/
 
 
-            if ((andiFile = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, READLIBRARY + 1)) == null)
+            if ((andiFile = Utilities.InitializeANDI(cp.TargetFile, ref totalEntries, (int)Utilities.FileType.ANDI)) == null)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, str, 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the ANDI file!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, str, 0);
                 ThermoFisher.Foundation.Mlap.MLap.CloseMasslabLibrary(ref lib);
                 lib.Dispose();
                 data.Dispose();
@@ -1009,7 +1002,7 @@ namespace LibraryManager
              ********************************************/
 
             str = Convert.ToString("Started the conversion on ", CultureInfo.CurrentCulture) + Utilities.ConvertTime() + Convert.ToString(", please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(READLIBRARY + 1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -1019,9 +1012,8 @@ namespace LibraryManager
             int error = 0;
             statusDivision = GetStatusDivision(totalEntries);
             int entry = firstEntry == 0 ? READLIBRARY + 1 : firstEntry;
-            // An abort or a failure sets only retError. Normal completion returns errorValue, which
-            // this routine never changes from CONVERT_COMPLETED.
-            int retError = 0;
+            // An abort or a failure sets retError.
+            int retError = CONVERT_COMPLETED;
             bool loopingControl = true;
 
             try
@@ -1047,7 +1039,7 @@ namespace LibraryManager
                      * Write the masslab entry into an andi file
                      ********************************************/
 
-                    else if (Convert.ToBoolean(WriteConversionEntry.WriteAndiEntryFromMasslab(andiFile, data, count)) == true)
+                    else if (WriteConversionEntry.WriteAndiEntryFromMasslab(andiFile, data, count) == true)
                     {
                         count++;
                     }
@@ -1055,7 +1047,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry ", CultureInfo.CurrentCulture) + entry + Convert.ToString("!", CultureInfo.CurrentCulture);
                         error++;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -1065,7 +1057,7 @@ namespace LibraryManager
 
                     if (Convert.ToBoolean((count + error) % statusDivision) == false)
                     {
-                        float percent = Convert.ToSingle(100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries)));
+                        float percent = 100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries));
                         utilities.UpdateConvertStatus(percent, totalEntries);
                     }
 
@@ -1093,8 +1085,8 @@ namespace LibraryManager
             {
                 LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToAndi", err.Message + Environment.NewLine + err.StackTrace);
                 // As in ConvertFromAndiToIcis, the conversion ends as a failure.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
                 retError = CONVERT_ERROR;
             }
@@ -1122,7 +1114,7 @@ namespace LibraryManager
             DisplayConversionStatus(count);
             lib.Dispose();
             data.Dispose();
-            return errorValue;
+            return CONVERT_COMPLETED;
         }
 
         
@@ -1138,7 +1130,7 @@ namespace LibraryManager
         {
             LAPFileStruct icisFile = new LAPFileStruct();                 /** LAP structure for accessing Daltelix library entries      */
             LAPHeaderStruct lapHead = new LAPHeaderStruct();                /** LAP library header structure      */
-            int err = CONVERT_COMPLETED;
+            int retCode = CONVERT_COMPLETED;
             String str = string.Empty;
 
             LibIDStruct lib;               /* LabId structure for MassLab library */
@@ -1150,8 +1142,8 @@ namespace LibraryManager
 
             if ((lib = MLap.OpenMasslabLibrary(cp.SourceFile, READLIBRARY)) == null)
             {
-                utilities.AddListString(1, "ERROR - Unable to open the MasLab file!", 0);
-                utilities.AddListString(4, "", 0);
+                utilities.AddListString((int)StatusType.LISTBOX, "ERROR - Unable to open the MasLab file!", 0);
+                utilities.AddListString((int)StatusType.RESET, "", 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 libEntryData.Dispose();
@@ -1178,13 +1170,13 @@ namespace LibraryManager
              * Open the Daltelix (Icis) file
              ********************************************/
 
-            if (cp.ActionMode == (int)ManagerAction.CopyLibrary)
+            if (cp.ActionMode == APPEND_LIBRARY)
             {
                 // As in the ANDI-to-ICIS routine, only a negative result from the open is a failure.
                 if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
-                    utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                    utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                    utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     icisFile.Dispose();
                     lapHead.Dispose();
                     libEntryData.Dispose();
@@ -1195,8 +1187,8 @@ namespace LibraryManager
             }
             else if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 icisFile.Dispose();
                 lapHead.Dispose();
                 libEntryData.Dispose();
@@ -1210,7 +1202,7 @@ namespace LibraryManager
              ********************************************/
 
             str = Convert.ToString("Started the conversion on ", CultureInfo.CurrentCulture) + Utilities.ConvertTime() + Convert.ToString(", please wait ...", CultureInfo.CurrentCulture);
-            utilities.AddListString(READLIBRARY + 1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
 
             utilities.UpdateConvertStatus(0, totalEntries);
 
@@ -1219,7 +1211,6 @@ namespace LibraryManager
             int statusDivision = GetStatusDivision(totalEntries);
             int entry = cp.FirstEntry == 0 ? READLIBRARY + 1 : cp.FirstEntry;
             int error = 0;
-            bool goodEntry;
             bool loopingControl = true;
 
             try
@@ -1245,7 +1236,7 @@ namespace LibraryManager
                      * Write the masslab entry into an ICIS file
                      ********************************************/
 
-                    else if ((goodEntry = Convert.ToBoolean(WriteConversionEntry.WriteIcisEntryFromMasslab(libEntryData, icisFile, ref lapHead))) == true)
+                    else if (WriteConversionEntry.WriteIcisEntryFromMasslab(libEntryData, icisFile, ref lapHead) == true)
                     {
                         count++;
                     }
@@ -1253,7 +1244,7 @@ namespace LibraryManager
                     {
                         str = Convert.ToString("ERROR - Unable to write entry ", CultureInfo.CurrentCulture) + entry + Convert.ToString("!", CultureInfo.CurrentCulture);
                         error++;
-                        utilities.AddListString(1, str, 0);
+                        utilities.AddListString((int)StatusType.LISTBOX, str, 0);
                     }
 
 
@@ -1262,7 +1253,7 @@ namespace LibraryManager
                     ********************************************/
                     if (Convert.ToBoolean((count + error) % statusDivision) == false)
                     {
-                        float percent = Convert.ToSingle(100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries)));
+                        float percent = 100 * (Convert.ToSingle(count + error) / Convert.ToSingle(totalEntries));
                         utilities.UpdateConvertStatus(percent, totalEntries);
                     }
 
@@ -1280,21 +1271,21 @@ namespace LibraryManager
                     {
                         operationAborted = true;
                         loopingControl = false;
-                        err = CONVERT_ABORTED;
+                        retCode = CONVERT_ABORTED;
                     }
                     entry++;
 
                 } while (loopingControl);
 
             }
-            catch (Exception err2)
+            catch (Exception err)
             {
-                LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToIcis", err2.Message + Environment.NewLine + err2.StackTrace);
+                LibraryManagerHelper.LogErrors("ConvertMethods.cs", "ConvertFromMasslabToIcis", err.Message + Environment.NewLine + err.StackTrace);
                 // As in ConvertFromAndiToIcis, the conversion ends as a failure.
-                utilities.AddListString(1, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 operationAborted = true;
-                err = CONVERT_ERROR;
+                retCode = CONVERT_ERROR;
             }
 
             /********************************************
@@ -1310,7 +1301,7 @@ namespace LibraryManager
                 lapHead.Dispose();
                 libEntryData.Dispose();
                 lib.Dispose();
-                return err;
+                return retCode;
             }
 
             if (count > 0)
@@ -1323,7 +1314,7 @@ namespace LibraryManager
             lapHead.Dispose();
             libEntryData.Dispose();
             lib.Dispose();
-            return err;
+            return retCode;
         }
 
         /// <summary>
@@ -1362,21 +1353,21 @@ namespace LibraryManager
             String str;
 
             str = Convert.ToString("Finished the conversion on ", CultureInfo.CurrentCulture) + Utilities.ConvertTime();
-            utilities.AddListString(1, str, 0);
+            utilities.AddListString((int)StatusType.LISTBOX, str, 0);
             // A blank padding line between the finish time and the result count.
             str = Convert.ToString("     ", CultureInfo.CurrentCulture);
-            utilities.AddListString(3, Convert.ToString(str, CultureInfo.CurrentCulture), 0);
+            utilities.AddListString((int)StatusType.LISTBOXAPPEND, str, 0);
 
             if (count == 0)
             {
-                utilities.AddListString(1, Convert.ToString("ERROR - Unable to convert any entries!", CultureInfo.CurrentCulture), 0);
+                utilities.AddListString((int)StatusType.LISTBOX, Convert.ToString("ERROR - Unable to convert any entries!", CultureInfo.CurrentCulture), 0);
             }
             else
             {
                 str = Convert.ToString("Converted ", CultureInfo.CurrentCulture) + count + Convert.ToString(" entries", CultureInfo.CurrentCulture);
-                utilities.AddListString(1, str, 0);
+                utilities.AddListString((int)StatusType.LISTBOX, str, 0);
             }
-            utilities.AddListString(4, Convert.ToString("", CultureInfo.CurrentCulture), 0);
+            utilities.AddListString((int)StatusType.RESET, Convert.ToString("", CultureInfo.CurrentCulture), 0);
         }
 
     }

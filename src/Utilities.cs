@@ -106,11 +106,11 @@ namespace LibraryManager
             // The WorkDir32 profile value is read with a 260-character buffer, and C:\NISTMS is
             // used when the key is absent.
             SafeNativeMethods.GetProfileStringMethod("NISTMS", "WorkDir32", "C:\\NISTMS", pathSb, 260U);
-            var sb1 = pathSb.ToString();
+            var nistRootDir = pathSb.ToString();
             // Drops the last path segment: for example, "C:\NISTMS\MSSEARCH" becomes "C:\NISTMS".
             // A value with no backslash makes LastIndexOf return -1 and Substring throw.
-            sb1 = sb1.Substring(0, sb1.LastIndexOf("\\", StringComparison.CurrentCulture));
-            status = SEARCH_IO.CreateUserLibrary(sb1, name);
+            nistRootDir = nistRootDir.Substring(0, nistRootDir.LastIndexOf("\\", StringComparison.CurrentCulture));
+            status = SEARCH_IO.CreateUserLibrary(nistRootDir, name);
             // Any non-negative status is folded into 1, so callers test for 1 instead of the raw
             // status.
             if (status >= 0)
@@ -133,22 +133,22 @@ namespace LibraryManager
             ANDIFile andiFile = null;
             long numberScans = 0;
             int variables = 0, attributes = 0, dimensions = 0, unlimitedDims = 0;
-            int readMode, netCdfMode;
+            int netCdfMode, processMode;
 
-            // Write mode opens the file with netCDF mode 1 and read flag 1. Every other mode opens
-            // it with netCDF mode 2 and read flag 0.
+            // Write mode opens the file with netCDF mode NC_WRITE to write a library. Every other
+            // mode opens it with NC_NOWRITE to read one.
             if (mode == NC_WRITE)
             {
-                readMode = 1;
                 netCdfMode = NC_WRITE;
+                processMode = (int)ANDIFile.ProgramMode.WriteNetcdfLibrary;
             }
             else
             {
-                readMode = 0;
-                netCdfMode = 2;
+                netCdfMode = NC_NOWRITE;
+                processMode = (int)ANDIFile.ProgramMode.ReadNetcdfLibrary;
             }
 
-            andiFile = new ANDIFile(fileName, netCdfMode, readMode);
+            andiFile = new ANDIFile(fileName, processMode, netCdfMode);
             // A FileId of -1 means the open failed, and the caller gets null.
             if (andiFile.FileId == -1)
             {
@@ -216,20 +216,20 @@ namespace LibraryManager
         public static int InitializeNIST(string mainLibrary, string replicateLibrary, ref SEARCH_IO objectSearch)
         {
             var idx = 0;
-            String path1 = mainLibrary;
+            String libraryPath = mainLibrary;
             // This static path state is overwritten on every call, so concurrent initialisations
             // would share it.
-            lib_paths = path1;
-            // path1 is passed by ref and may come back rewritten. It is also the base for the TMP
-            // work directory set further down.
-            var libraryType = (int)SEARCH_IO.GetLibraryType(ref path1, 260);
+            lib_paths = libraryPath;
+            // libraryPath is passed by ref and may come back rewritten. It is also the base for the
+            // TMP work directory set further down.
+            var libraryType = SEARCH_IO.GetLibraryType(ref libraryPath, 260);
             if (libraryType == NISTMS_MAIN_LIB)
             {
-                lib_types[idx] = 1;
+                lib_types[idx] = NISTMS_MAIN_LIB;
             }
             else
             {
-                lib_types[idx] = 2;
+                lib_types[idx] = NISTMS_USER_LIB;
             }
 
             active_libs[idx] = 1;
@@ -258,8 +258,8 @@ namespace LibraryManager
             objectSearch.lib_types = lib_types;
             objectSearch.error_code = 0;
 
-            path1 += "\\TMP";
-            work_dir_path = path1;
+            libraryPath += "\\TMP";
+            work_dir_path = libraryPath;
             objectSearch.work_dir_path = work_dir_path;
             objectSearch.active_libs = active_libs;
 
@@ -370,12 +370,12 @@ namespace LibraryManager
         /// <summary>
         ///     Add to the Listbox for messages
         /// </summary>
-        /// <param name="status">0 = success, 1 = warning, 2, failure</param>
+        /// <param name="status">a ConvertMethods.StatusType value</param>
         /// <param name="message">message to insert</param>
-        /// <param name="percent1">current progress for the progress bar</param>
-        public void AddListString(int status, string message, float percent1)
+        /// <param name="percent">current progress for the progress bar</param>
+        public void AddListString(int status, string message, float percent)
         {
-            ((LibraryConversionStatus)m_Form).SendMessageToControls(status,message,percent1);
+            ((LibraryConversionStatus)m_Form).SendMessageToControls(status,message,percent);
         }
 
         /// <summary>
@@ -385,19 +385,19 @@ namespace LibraryManager
         /// <param name="total"> the quantity that makes up the total</param>
         public void UpdateConvertStatus(float percent, int total)
         {
-            String str1;
+            String message;
             // The pattern widens with the value: 5.25 shows "5.3", 42 shows "42.0" and 100 shows
             // "100.0".
             if (percent < 10)
             {
-                str1 = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
+                message = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
                        percent.ToString("0.0", CultureInfo.CurrentCulture) +
                        Convert.ToString("% of the ", CultureInfo.CurrentCulture) + total +
                        Convert.ToString(" entries, continuing on ...", CultureInfo.CurrentCulture);
             }
             else if (percent < 100)
             {
-                str1 = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
+                message = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
                        percent.ToString("00.0", CultureInfo.CurrentCulture) +
                        Convert.ToString("% of the ", CultureInfo.CurrentCulture) + total +
                        Convert.ToString(" entries, continuing on ...", CultureInfo.CurrentCulture);
@@ -405,13 +405,13 @@ namespace LibraryManager
             else
             {
                 // Any percent of 100 or more is reported as finished instead of continuing.
-                str1 = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
+                message = Convert.ToString("processed ", CultureInfo.CurrentCulture) +
                        percent.ToString("000.0", CultureInfo.CurrentCulture) +
                        Convert.ToString("% of the ", CultureInfo.CurrentCulture) + total +
                        Convert.ToString(" entries, finished!", CultureInfo.CurrentCulture);
             }
-            // Progress lines are always sent with status 0, the success level.
-            AddListString(0, str1, percent);
+            // Progress lines are always sent as PROGRESSBAR messages.
+            AddListString((int)ConvertMethods.StatusType.PROGRESSBAR, message, percent);
         }
 
         /// <summary>
