@@ -52,7 +52,7 @@ namespace LibraryManager.Classes
         {
             ANDIFile af;
             NISTMSCL2.SEARCH_IO searchIo = new NISTMSCL2.SEARCH_IO();
-            int totalEntries, statusDivision, abortOperation = CONVERT_COMPLETED;
+            int totalEntries, statusDivision, operationStatus = CONVERT_COMPLETED;
             long entry;
             bool bMoreEntries = true;
             bool bAbortOperation = false;
@@ -118,7 +118,7 @@ namespace LibraryManager.Classes
 
             // The search input is cleared before the target is opened. Each loop pass then sets it
             // to the entry number.
-            searchIo.string_in = Convert.ToString("", CultureInfo.CurrentCulture);
+            searchIo.string_in = string_in;
 
             // InitializeANDI receives totalEntries by reference, so the count used for progress
             // below is whatever the ANDI-MS setup leaves in it. A null result means the target
@@ -201,8 +201,8 @@ namespace LibraryManager.Classes
                     //Update Status
                     if (!Convert.ToBoolean((entriesWritten + unwritten) % statusDivision))
                     {
-                        float x = (float)(100 * ((float)(entriesWritten + unwritten) / (float)totalEntries));
-                        ConvertMethods.utilities.UpdateConvertStatus(x, totalEntries);
+                        float convertPercentage = 100 * ((float)(entriesWritten + unwritten) / (float)totalEntries);
+                        ConvertMethods.utilities.UpdateConvertStatus(convertPercentage, totalEntries);
                     }
 
                     // check for aborting the operation
@@ -216,7 +216,7 @@ namespace LibraryManager.Classes
                     {
                         bAbortOperation = true;
                         bMoreEntries = false;
-                        abortOperation = CONVERT_ABORTED;
+                        operationStatus = CONVERT_ABORTED;
                     }
                     entry = entry + 1;
                 } while (bMoreEntries);
@@ -225,7 +225,7 @@ namespace LibraryManager.Classes
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAndi", ex.Message + Environment.NewLine + ex.StackTrace);
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                abortOperation = CONVERT_ERROR;
+                operationStatus = CONVERT_ERROR;
             }
 
             // Close the NIST Database and free Database browse object
@@ -237,7 +237,7 @@ namespace LibraryManager.Classes
             // DisplayConversionStatus.
             if (bAbortOperation)
             {
-                return abortOperation;
+                return operationStatus;
             }
 
             // The bar is forced to 100% only when at least one entry was written. A run that wrote
@@ -247,7 +247,7 @@ namespace LibraryManager.Classes
                 ConvertMethods.utilities.UpdateConvertStatus(100, totalEntries);
             }
             ConvertMethods.DisplayConversionStatus(entriesWritten);
-            return abortOperation;
+            return operationStatus;
         }
 
         /// <summary>
@@ -258,10 +258,10 @@ namespace LibraryManager.Classes
         /// <returns></returns>
         public static int ConvertFromNistToIcis(ConvertParameters cp)
         {
-            LAPFileStruct af = new LAPFileStruct();
-            LAPHeaderStruct ah = new LAPHeaderStruct();
+            LAPFileStruct icisFile = new LAPFileStruct();
+            LAPHeaderStruct lapHead = new LAPHeaderStruct();
             NISTMSCL2.SEARCH_IO searchIo = new NISTMSCL2.SEARCH_IO();
-            int totalEntries, statusDivision, abortOperation = CONVERT_COMPLETED;
+            int totalEntries, statusDivision, operationStatus = CONVERT_COMPLETED;
             bool bMoreEntries = true, bAbortOperation = false;
             int entriesWritten = 0;
 
@@ -291,8 +291,8 @@ namespace LibraryManager.Classes
                     Convert.ToString("", CultureInfo.CurrentCulture), 0);
                 // The LAP file and header structures are disposed on every return path, starting
                 // with this early exit.
-                af.Dispose();
-                ah.Dispose();
+                icisFile.Dispose();
+                lapHead.Dispose();
                 return CONVERT_ERROR;
             }
 
@@ -306,54 +306,54 @@ namespace LibraryManager.Classes
                         Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
             else
             {// Without replicates
-                if (Convert.ToBoolean(Convert.ToBoolean(Utilities.InitializeNIST(cp.SourceFile, null, ref searchIo))))
+                if (Convert.ToBoolean(Utilities.InitializeNIST(cp.SourceFile, null, ref searchIo)))
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
 
-            searchIo.string_in = Convert.ToString("", CultureInfo.CurrentCulture);
+            searchIo.string_in = string_in;
 
             // Append opens the existing LAP library for update and keeps its header. Any other
             // action mode creates a new library with cp.Title.
             if (cp.ActionMode == APPEND_LIBRARY)
             {
-                if (Lap.LibOpenUpdate(ref af, cp.TargetFile, ref ah) < 0)
+                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
             else
             {
-                if (Lap.LibOpenCreate(ref af, cp.TargetFile, ref ah, cp.Title) < 0)
+                if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("ERROR - Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
@@ -397,7 +397,7 @@ namespace LibraryManager.Classes
                             // The LAP writer takes the header by reference so it can update it as
                             // entries are added. It also takes entriesWritten by reference, as the
                             // ANDI writer does.
-                            if (WriteConversionEntry.WriteIcisEntryFromNist(ref searchIo, af, ref ah, ref entriesWritten, cp.Replicates) == true)
+                            if (WriteConversionEntry.WriteIcisEntryFromNist(ref searchIo, icisFile, ref lapHead, ref entriesWritten, cp.Replicates) == true)
                             {
                                 entriesWritten++;
                             }
@@ -413,8 +413,8 @@ namespace LibraryManager.Classes
                     //Update Status
                     if (!Convert.ToBoolean((entriesWritten + unwritten) % statusDivision))
                     {
-                        float x = (float)(100 * ((float)(entriesWritten + unwritten) / (float)totalEntries));
-                        ConvertMethods.utilities.UpdateConvertStatus(x, totalEntries);
+                        float convertPercentage = 100 * ((float)(entriesWritten + unwritten) / (float)totalEntries);
+                        ConvertMethods.utilities.UpdateConvertStatus(convertPercentage, totalEntries);
                     }
 
                     // check for aborting the operation
@@ -427,7 +427,7 @@ namespace LibraryManager.Classes
                     if (Utilities.CheckForAbortOperation() == 1)
                     {
                         bAbortOperation = true;
-                        abortOperation = CONVERT_ABORTED;
+                        operationStatus = CONVERT_ABORTED;
                         bMoreEntries = false;
                     }
                     entry = entry + 1;
@@ -437,20 +437,20 @@ namespace LibraryManager.Classes
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToIcis", ex.Message + Environment.NewLine + ex.StackTrace);
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                abortOperation = CONVERT_ERROR;
+                operationStatus = CONVERT_ERROR;
             }
 
             // Close the Daltelix library
-            Lap.LibClose(ref af);
+            Lap.LibClose(ref icisFile);
 
             // Close the NIST Database and free Database browse object
             searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
 
             if (bAbortOperation)
             {
-                af.Dispose();
-                ah.Dispose();
-                return abortOperation;
+                icisFile.Dispose();
+                lapHead.Dispose();
+                return operationStatus;
             }
 
             if (entriesWritten > 0)
@@ -458,9 +458,9 @@ namespace LibraryManager.Classes
                 ConvertMethods.utilities.UpdateConvertStatus(100, totalEntries);
             }
             ConvertMethods.DisplayConversionStatus(entriesWritten);
-            af.Dispose();
-            ah.Dispose();
-            return abortOperation;
+            icisFile.Dispose();
+            lapHead.Dispose();
+            return operationStatus;
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace LibraryManager.Classes
         {
             LibIDStruct aLib;
             NISTMSCL2.SEARCH_IO searchIo = new NISTMSCL2.SEARCH_IO();
-            int totalEntries, statusDivision, abortOperation = CONVERT_COMPLETED;
+            int totalEntries, statusDivision, operationStatus = CONVERT_COMPLETED;
             long entry;
             bool bMoreEntries = true, bAbortOperation = false;
             int entriesWritten = 0;
@@ -519,7 +519,7 @@ namespace LibraryManager.Classes
             }
             else
             {// Without replicates
-                if (Convert.ToBoolean(Convert.ToBoolean(Utilities.InitializeNIST(cp.SourceFile, null, ref searchIo))))
+                if (Convert.ToBoolean(Utilities.InitializeNIST(cp.SourceFile, null, ref searchIo)))
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("ERROR - Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
@@ -529,7 +529,7 @@ namespace LibraryManager.Classes
                 }
             }
 
-            searchIo.string_in = Convert.ToString("", CultureInfo.CurrentCulture);
+            searchIo.string_in = string_in;
 
             // Replace creates a new MassLab library with cp.Title. Any other action mode opens the
             // existing file for read and write.
@@ -614,8 +614,8 @@ namespace LibraryManager.Classes
                     //Update Status
                     if (!Convert.ToBoolean((entriesWritten + unwritten) % statusDivision))
                     {
-                        float x = (float)(100 * ((float)(entriesWritten + unwritten) / (float)totalEntries));
-                        ConvertMethods.utilities.UpdateConvertStatus(x, totalEntries);
+                        float convertPercentage = 100 * ((float)(entriesWritten + unwritten) / (float)totalEntries);
+                        ConvertMethods.utilities.UpdateConvertStatus(convertPercentage, totalEntries);
                     }
 
                     // check for aborting the operation
@@ -627,7 +627,7 @@ namespace LibraryManager.Classes
                     {
                         bAbortOperation = true;
                         bMoreEntries = false;
-                        abortOperation = CONVERT_ABORTED;
+                        operationStatus = CONVERT_ABORTED;
                     }
                     entry = entry + 1;
                 } while (bMoreEntries);
@@ -636,7 +636,7 @@ namespace LibraryManager.Classes
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromIcisToMasslab", ex.Message + Environment.NewLine + ex.StackTrace);
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                abortOperation = CONVERT_ERROR;
+                operationStatus = CONVERT_ERROR;
             }
 
             // create presearch files for creation of Masslab SQL and db libraries
@@ -661,7 +661,7 @@ namespace LibraryManager.Classes
             if (bAbortOperation)
             {
                 aLib.Dispose();
-                return abortOperation;
+                return operationStatus;
             }
 
             if (entriesWritten > 0)
@@ -670,7 +670,7 @@ namespace LibraryManager.Classes
             }
             ConvertMethods.DisplayConversionStatus(entriesWritten);
             aLib.Dispose();
-            return abortOperation;
+            return operationStatus;
         }
 
         /// <summary>
@@ -681,10 +681,10 @@ namespace LibraryManager.Classes
         /// <returns></returns>
         public static int ConvertFromNistToAutoMass(ConvertParameters cp)
         {
-            LAPFileStruct af = new LAPFileStruct();
-            LAPHeaderStruct ah = new LAPHeaderStruct();
+            LAPFileStruct icisFile = new LAPFileStruct();
+            LAPHeaderStruct lapHead = new LAPHeaderStruct();
             NISTMSCL2.SEARCH_IO searchIo = new NISTMSCL2.SEARCH_IO();
-            int totalEntries, statusDivision, abortOperation = CONVERT_COMPLETED;
+            int totalEntries, statusDivision, operationStatus = CONVERT_COMPLETED;
             bool bMoreEntries = true, bAbortOperation = false;
             int entriesWritten = 0;
             int startEntry = cp.FirstEntry;
@@ -717,8 +717,8 @@ namespace LibraryManager.Classes
                     Convert.ToString("Problem determining number of entries in NIST library!", CultureInfo.CurrentCulture), 0);
                 ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                     Convert.ToString("", CultureInfo.CurrentCulture), 0);
-                af.Dispose();
-                ah.Dispose();
+                icisFile.Dispose();
+                lapHead.Dispose();
                 return CONVERT_ERROR;
             }
 
@@ -732,8 +732,8 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
@@ -746,41 +746,41 @@ namespace LibraryManager.Classes
                         Convert.ToString("Unable to open the NIST library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
 
-            searchIo.string_in = Convert.ToString("", CultureInfo.CurrentCulture);
+            searchIo.string_in = string_in;
 
             // Append updates the existing LAP library. Otherwise a new one is created with
             // cp.Title.
             if (cp.ActionMode == APPEND_LIBRARY)
             {
-                if (Lap.LibOpenUpdate(ref af, cp.TargetFile, ref ah) < 0)
+                if (Lap.LibOpenUpdate(ref icisFile, cp.TargetFile, ref lapHead) < 0)
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
             else
             {
-                if (Lap.LibOpenCreate(ref af, cp.TargetFile, ref ah, cp.Title) < 0)
+                if (Lap.LibOpenCreate(ref icisFile, cp.TargetFile, ref lapHead, cp.Title) < 0)
                 {
                     ConvertMethods.utilities.AddListString(CONVERT_ERROR,
                         Convert.ToString("Unable to open the Daltelix library!", CultureInfo.CurrentCulture), 0);
                     ConvertMethods.utilities.AddListString((int)ConvertMethods.list_base_type.LIST_TEXT,
                         Convert.ToString("", CultureInfo.CurrentCulture), 0);
                     searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
-                    af.Dispose();
-                    ah.Dispose();
+                    icisFile.Dispose();
+                    lapHead.Dispose();
                     return CONVERT_ERROR;
                 }
             }
@@ -824,7 +824,7 @@ namespace LibraryManager.Classes
                         {
                             // Replicates is converted to int for the LAP writer, which also
                             // updates the header and entriesWritten by reference.
-                            if (WriteConversionEntry.WriteIcisEntryFromNist(ref searchIo, af, ref ah, ref entriesWritten, Convert.ToInt32(cp.Replicates)) == true)
+                            if (WriteConversionEntry.WriteIcisEntryFromNist(ref searchIo, icisFile, ref lapHead, ref entriesWritten, cp.Replicates) == true)
                             {
                                 entriesWritten++;
                             }
@@ -840,8 +840,8 @@ namespace LibraryManager.Classes
                     //Update Status
                     if (!Convert.ToBoolean((entriesWritten + unwritten) % statusDivision))
                     {
-                        float x = (float)(100 * ((float)(entriesWritten + unwritten) / (float)totalEntries));
-                        ConvertMethods.utilities.UpdateConvertStatus(x, totalEntries);
+                        float convertPercentage = 100 * ((float)(entriesWritten + unwritten) / (float)totalEntries);
+                        ConvertMethods.utilities.UpdateConvertStatus(convertPercentage, totalEntries);
                     }
 
                     // check for aborting the operation
@@ -853,7 +853,7 @@ namespace LibraryManager.Classes
                     {
                         bAbortOperation = true;
                         bMoreEntries = false;
-                        abortOperation = CONVERT_ABORTED;
+                        operationStatus = CONVERT_ABORTED;
                     }
                     entry = entry + 1;
                 } while (bMoreEntries);
@@ -862,27 +862,27 @@ namespace LibraryManager.Classes
             {
                 LibraryManagerHelper.LogErrors("ConvertFromNistType.cs", "ConvertFromNistToAutoMass", ex.Message + Environment.NewLine + ex.StackTrace);
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                abortOperation = CONVERT_ERROR;
+                operationStatus = CONVERT_ERROR;
             }
 
             // Close the Daltelix library
-            Lap.LibClose(ref af);
+            Lap.LibClose(ref icisFile);
 
             // Close the NIST Database and free Database browse object
             searchIo.nistms_search(NISTMSCL2.MSSEARCH_TYPE.MSSEARCH_FINISHED);
 
             if (bAbortOperation)
             {
-                af.Dispose();
-                ah.Dispose();
-                return abortOperation;
+                icisFile.Dispose();
+                lapHead.Dispose();
+                return operationStatus;
             }
 
             // The bar is not forced to 100% here. The summary shows the written count only.
             ConvertMethods.DisplayConversionStatus(entriesWritten);
-            af.Dispose();
-            ah.Dispose();
-            return abortOperation;
+            icisFile.Dispose();
+            lapHead.Dispose();
+            return operationStatus;
         }
 
         #endregion Methods

@@ -62,14 +62,14 @@ namespace LibraryManager.Classes
 		{
 			ANDIFile sourceFile;
 
-			ANDILibEntry targetFileEntry = new ANDILibEntry();
+			ANDILibEntry sourceFileEntry = new ANDILibEntry();
 			SEARCH_IO sio = new SEARCH_IO();
 			MASS_SPECTRUM userMs = new MASS_SPECTRUM(10000, 140000);
 			AUX_DATA aux_data = new AUX_DATA();
 
 			int totalActiveEntries;
 			string opStatus;
-			int convertPress;
+			int operationStatus;
 
 
 			int first = cp.FirstEntry;
@@ -100,21 +100,21 @@ namespace LibraryManager.Classes
 			{				
 				// Here 0 also counts as failure, and -2 returns without an error line, unlike the
 				// other converters.
-				convertPress = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
-				if (convertPress == -2)
+				operationStatus = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
+				if (operationStatus == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
 					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
-				if (convertPress < 0)
+				if (operationStatus < 0)
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
 					sourceFile.CloseNetCDFFile();
 					return CONVERT_ERROR;
 				}
-				if (convertPress == 0)
+				if (operationStatus == 0)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
 					sourceFile.CloseNetCDFFile();
@@ -137,15 +137,15 @@ namespace LibraryManager.Classes
 			sio.userms = userMs;
 			sio.aux_data = aux_data;
 
-			targetFileEntry.mass = new int[NISTMSMAXPEAKS];
-			if (targetFileEntry.mass == null)
+			sourceFileEntry.mass = new int[NISTMSMAXPEAKS];
+			if (sourceFileEntry.mass == null)
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to access the memory needed!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
 				return CONVERT_ERROR;
 			}
-			targetFileEntry.intensity = new int[NISTMSMAXPEAKS];
-			if (targetFileEntry.intensity == null)
+			sourceFileEntry.intensity = new int[NISTMSMAXPEAKS];
+			if (sourceFileEntry.intensity == null)
 			{
 				ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to access the memory needed!", CultureInfo.CurrentCulture), 0);
 				ConvertMethods.utilities.AddListString(STATUSTEXT, "", 0);
@@ -161,8 +161,8 @@ namespace LibraryManager.Classes
 			int nSuccess = 0;
 			int statusDiv = ConvertMethods.GetStatusDivision(totalActiveEntries);
 			int nFailed = 0;
-			bool convertion = true;
-			convertPress = 0;
+			bool convert = true;
+			operationStatus = 0;
 		    try
 		    {
                 
@@ -172,13 +172,13 @@ namespace LibraryManager.Classes
 				// write is only logged and counted.
 				if (iLibEntry < 0 || iLibEntry > cp.LastEntry)
 				{
-					convertion = false;
+					convert = false;
 				}
-				else if (!Convert.ToBoolean(sourceFile.ReadLibraryEntry(iLibEntry, ref targetFileEntry)))
+				else if (!Convert.ToBoolean(sourceFile.ReadLibraryEntry(iLibEntry, ref sourceFileEntry)))
 				{
-					convertion = false;
+					convert = false;
 				}
-				else if (WriteConversionEntry.WriteNistEntryFromAndi(targetFileEntry, sio) > 0)
+				else if (WriteConversionEntry.WriteNistEntryFromAndi(sourceFileEntry, sio) > 0)
 				{
 					nSuccess++;
 				}
@@ -199,21 +199,21 @@ namespace LibraryManager.Classes
 				//Continue until all entries are stored or last entry reached
 				if ((last != 0) && (iLibEntry == last))
 				{
-					convertion = false;
+					convert = false;
 				}
 				
 				//Stop converting if the user presses the STOP key
 				if (Convert.ToBoolean(Utilities.CheckForAbortOperation()))
 				{
 					opAborted = true;
-					convertion = false;
-					convertPress = CONVERT_ABORTED;
+					convert = false;
+					operationStatus = CONVERT_ABORTED;
 				}
 
 				// Incremented after the checks, so abort and the last-entry test apply to the
 				// entry just processed.
 				iLibEntry++;
-			} while (convertion);
+			} while (convert);
             }
 		    catch (System.Exception ex)
 		    {
@@ -221,7 +221,7 @@ namespace LibraryManager.Classes
 		        // closing and reporting still happen, but the library is not installed.
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromAndiToNist", ex.Message + Environment.NewLine + ex.StackTrace);
 		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-		        convertPress = CONVERT_ERROR;
+		        operationStatus = CONVERT_ERROR;
             }
 			// Runs after the loop whether it finished, was aborted or threw.
 			sio.nistms_search(MSSEARCH_TYPE.NO_MISTRES_HITS);
@@ -231,7 +231,7 @@ namespace LibraryManager.Classes
 			if (opAborted)
 			{
 				// An abort returns 2 before the final status and before any install.
-				return convertPress;
+				return operationStatus;
 			}
 
 			if (nSuccess > 0)
@@ -243,11 +243,11 @@ namespace LibraryManager.Classes
 
 			// ANDI installs for any positive InstallAction, ICIS only for exactly 1, Masslab for
 			// any nonzero value.
-			if (cp.InstallAction > 0 && convertPress == CONVERT_COMPLETED)
+			if (cp.InstallAction > 0 && operationStatus == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
-			return convertPress;
+			return operationStatus;
 		}
 
 		/// <summary>
@@ -277,7 +277,7 @@ namespace LibraryManager.Classes
 				return CONVERT_ERROR;
 			}
 
-			int convertPress;
+			int operationStatus;
 
 			int iFinLibSize = libRecord.Entries;
 
@@ -299,8 +299,8 @@ namespace LibraryManager.Classes
 			//Add the source to the target library if selected
 			if (cp.ActionMode == REPLACE_LIBRARY)
 			{				
-				convertPress = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
-				if (convertPress == -2)
+				operationStatus = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
+				if (operationStatus == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("ERROR", CultureInfo.CurrentCulture), 0);
 					Lap.LibClose(ref sourceFile);
@@ -310,7 +310,7 @@ namespace LibraryManager.Classes
 					sourceFileEntryRecord.Dispose();
 					return CONVERT_ERROR;
 				}
-				if (convertPress < 0)
+				if (operationStatus < 0)
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, Convert.ToString("", CultureInfo.CurrentCulture), 0);
@@ -352,7 +352,7 @@ namespace LibraryManager.Classes
 			int nFailed = 0;
 
 			bool convert = true;
-			convertPress = 0;
+			operationStatus = 0;
 
 		    try
 		    {
@@ -367,7 +367,7 @@ namespace LibraryManager.Classes
 				{
 					convert = false;
 				}
-				else if (Convert.ToBoolean(WriteConversionEntry.WriteNistEntryFromIcis(sio, sourceFileIndex, sourceFileEntryRecord)))
+				else if (WriteConversionEntry.WriteNistEntryFromIcis(sio, sourceFileIndex, sourceFileEntryRecord))
 				{
 					nSuccess++;
 				}
@@ -396,7 +396,7 @@ namespace LibraryManager.Classes
 				{
 					opAborted = true;
 					convert = false;
-					convertPress = CONVERT_ABORTED;
+					operationStatus = CONVERT_ABORTED;
 				}
 
 				iLibEntry++;
@@ -406,7 +406,7 @@ namespace LibraryManager.Classes
 		    {
 		        LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromIcisToNist", ex.Message + Environment.NewLine + ex.StackTrace);
 		        ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-		        convertPress = CONVERT_ERROR;
+		        operationStatus = CONVERT_ERROR;
             }
 
 
@@ -423,7 +423,7 @@ namespace LibraryManager.Classes
 				libRecord.Dispose();
 				sourceFileIndex.Dispose();
 				sourceFileEntryRecord.Dispose();
-				return convertPress;
+				return operationStatus;
 			}
 
 			if (nSuccess > 0)
@@ -433,7 +433,7 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction == 1 && convertPress == CONVERT_COMPLETED)
+			if (cp.InstallAction == 1 && operationStatus == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
@@ -442,7 +442,7 @@ namespace LibraryManager.Classes
 			libRecord.Dispose();
 			sourceFileIndex.Dispose();
 			sourceFileEntryRecord.Dispose();
-			return convertPress;
+			return operationStatus;
 		}
 
 		/// <summary>
@@ -472,7 +472,7 @@ namespace LibraryManager.Classes
 				return CONVERT_ERROR;
 			}
 
-			int convertPress;
+			int operationStatus;
 
 			int first = cp.FirstEntry;
 			int last = cp.LastEntry;
@@ -495,8 +495,8 @@ namespace LibraryManager.Classes
 			//Add the source to the target library if selected
 			if (cp.ActionMode == REPLACE_LIBRARY)
 			{				
-				convertPress = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
-				if (convertPress == -2)
+				operationStatus = Utilities.CreateNISTLibrary(cp.TargetFile, cp.Direction);
+				if (operationStatus == -2)
 				{
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
 					MLap.CloseMasslabLibrary(ref sourceFile);
@@ -504,7 +504,7 @@ namespace LibraryManager.Classes
 					masslabEntryRecord.Dispose();
 					return CONVERT_ERROR;
 				}
-				if (convertPress < 0)
+				if (operationStatus < 0)
 				{
 					ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR - Unable to create the NIST library!", CultureInfo.CurrentCulture), 0);
 					ConvertMethods.utilities.AddListString(STATUSTEXT, opStatus, 0);
@@ -542,7 +542,7 @@ namespace LibraryManager.Classes
 			int nFailed = 0;
 
 			bool convert = true;
-			convertPress = 0;
+			operationStatus = 0;
             try {
 		    
 			do
@@ -555,7 +555,7 @@ namespace LibraryManager.Classes
 				{
 					convert = false;
 				}
-				else if (Convert.ToBoolean(WriteConversionEntry.WriteNistEntryFromMasslab(ref sio, ref masslabEntryRecord)))
+				else if (WriteConversionEntry.WriteNistEntryFromMasslab(ref sio, ref masslabEntryRecord))
 				{
 					nSuccess++;
 				}
@@ -585,7 +585,7 @@ namespace LibraryManager.Classes
 				{
 					opAborted = true;
 					convert = false;
-					convertPress = CONVERT_ABORTED;
+					operationStatus = CONVERT_ABORTED;
 				}
 
 				iLibEntry++;
@@ -595,7 +595,7 @@ namespace LibraryManager.Classes
             {
                 LibraryManagerHelper.LogErrors("ConvertToNistType.cs", "ConvertFromMasslabToNist", ex.Message + Environment.NewLine + ex.StackTrace);
                 ConvertMethods.utilities.AddListString(CONVERT_ERROR, Convert.ToString("ERROR: Conversion Incomplete.", CultureInfo.CurrentCulture), 0);
-                convertPress = CONVERT_ERROR;
+                operationStatus = CONVERT_ERROR;
             }
 		
 			MLap.CloseMasslabLibrary(ref sourceFile);
@@ -607,7 +607,7 @@ namespace LibraryManager.Classes
 			{
 				sourceFile.Dispose();
 				masslabEntryRecord.Dispose();
-				return convertPress;
+				return operationStatus;
 			}
 
 			if (nSuccess > 0)
@@ -617,14 +617,14 @@ namespace LibraryManager.Classes
 
 			ConvertMethods.DisplayConversionStatus(nSuccess);
 
-			if (cp.InstallAction != 0 && convertPress == CONVERT_COMPLETED)
+			if (cp.InstallAction != 0 && operationStatus == CONVERT_COMPLETED)
 			{
 				Utilities.InstallNISTLibrary(cp.TargetFile);
 			}
 
 			sourceFile.Dispose();
 			masslabEntryRecord.Dispose();
-			return convertPress;
+			return operationStatus;
 		}
 
 		/// <summary>
@@ -649,10 +649,10 @@ namespace LibraryManager.Classes
 
 				string opStatus;
 
-				int temp = cp.SourceFile.Length;
+				int sourcePathLength = cp.SourceFile.Length;
 				// Drops the last four characters, the extension, before opening: "LIB.ABC" becomes
 				// "LIB"; names of four characters or fewer pass unchanged.
-				string sourceFile = temp > 4 ? cp.SourceFile.Substring(0, temp - 4) : cp.SourceFile;
+				string sourceFile = sourcePathLength > 4 ? cp.SourceFile.Substring(0, sourcePathLength - 4) : cp.SourceFile;
 
 				int sourceFileEntries = 0;
 
@@ -742,7 +742,7 @@ namespace LibraryManager.Classes
 				int nSuccess = 0;
 				int statusDiv = ConvertMethods.GetStatusDivision(totalActiveEntries);
 				int nFailed = 0;
-				bool convertion = true;
+				bool convert = true;
 
 				operationStatus = CONVERT_COMPLETED;
 				
@@ -776,16 +776,16 @@ namespace LibraryManager.Classes
 
 						if (iLibEntry < 0 || iLibEntry > sourceFileHeader.Entries)
 						{
-							convertion = false;
+							convert = false;
 						}
 						else
 						{
 							// In a do-while, continue jumps straight to the loop condition;
-							// convertion is already false, so one failed field ends the whole run
+							// convert is already false, so one failed field ends the whole run
 							// without counting, progress or the increment.
 							if (!privateLibrary.GetName(iLibEntry, ref compoundName))
 							{
-								convertion = false;
+								convert = false;
 								continue;
 							}
 							else
@@ -796,7 +796,7 @@ namespace LibraryManager.Classes
 							}
 							if (!privateLibrary.GetFormula(iLibEntry, ref formula))
 							{
-								convertion = false;
+								convert = false;
 								continue;
 							}
 							else
@@ -806,7 +806,7 @@ namespace LibraryManager.Classes
 							}
 							if (!privateLibrary.GetCASNumber(iLibEntry, ref casNumber))
 							{
-								convertion = false;
+								convert = false;
 								continue;
 							}
 							else
@@ -815,7 +815,7 @@ namespace LibraryManager.Classes
 							}
 							if (!privateLibrary.GetMolecularWeight(iLibEntry, ref molecularWeight))
 							{
-								convertion = false;
+								convert = false;
 								continue;
 							}
 							else
@@ -864,7 +864,7 @@ namespace LibraryManager.Classes
 							}
 							else
 							{
-								convertion = false;
+								convert = false;
 								continue;
 							}
 
@@ -874,8 +874,8 @@ namespace LibraryManager.Classes
 							sourceFileEntryRecord.NormInts = (short)intensityMax;
 							// Fixed values written for every entry: two counted strings (name and
 							// formula) and a user pointer of 0.
-							sourceFileEntryRecord.CountedStrings = (short)2;
-							sourceFileEntryRecord.UserPtr = (short)0;
+							sourceFileEntryRecord.CountedStrings = 2;
+							sourceFileEntryRecord.UserPtr = 0;
 							if (WriteConversionEntry.WriteNistEntryFromAutoMass(ref sio, ref sourceFileIndex, ref sourceFileEntryRecord))
 							{
 								nSuccess++;
@@ -900,19 +900,19 @@ namespace LibraryManager.Classes
 						//Continue until all entries are stored or last entry reached
 						if ((last != 0) && (iLibEntry == last))
 						{
-							convertion = false;
+							convert = false;
 						}
 
 						//Stop converting if the user presses the STOP key
 						if (Convert.ToBoolean(Utilities.CheckForAbortOperation()))
 						{
 							opAborted = true;
-							convertion = false;
+							convert = false;
 							operationStatus = CONVERT_ABORTED;
 						}
 
 						iLibEntry++;
-					} while (convertion);
+					} while (convert);
 				}
 				catch (System.Exception ex)
 				{

@@ -117,17 +117,17 @@ namespace LibraryManager.Classes
                         libentry.intensity[bestindex] = (short)(LONGNORMALIZE * (double)sqabund/maxpeak);
                     }
                 }
-                string tempf = entry.Formula;
-                if (!String.IsNullOrEmpty(tempf))
+                string formula = entry.Formula;
+                if (!String.IsNullOrEmpty(formula))
                 {
                     // strip the formula of all '.' characters
                     libentry.Formula = "";
                     StringBuilder bldr = new StringBuilder();
-                    for (int i = 0; i < tempf.Length; i++)
+                    for (int i = 0; i < formula.Length; i++)
                     {
-                        if (tempf[i] != '.')
+                        if (formula[i] != '.')
                         {
-                            bldr.Append(tempf[i]);
+                            bldr.Append(formula[i]);
                         }
                     }
                     libentry.Formula = bldr.ToString();
@@ -292,8 +292,8 @@ namespace LibraryManager.Classes
                 {
                     if (pio.aux_data.rep_locs[index].loc != 0)
                     {
-                        NISTMSCL2.RECLOC lfL = pio.aux_data.rep_locs[index];
-                        Utilities.ReadNISTEntry(ref pio, lfL);
+                        NISTMSCL2.RECLOC readloc = pio.aux_data.rep_locs[index];
+                        Utilities.ReadNISTEntry(ref pio, readloc);
                         // The caller's entryNumber advances once for each replicate before it is
                         // written, so each replicate follows its primary entry and the next
                         // primary entry gets a number after all of its replicates.
@@ -376,17 +376,17 @@ namespace LibraryManager.Classes
                 lheader.Entries = entry.EntryNumber;
             
             float[] masses = new float[totpeaks];
-            int[] intents = new int[totpeaks];
+            int[] intensities = new int[totpeaks];
             for(int i = 0;i < totpeaks; i++)
             {
                 masses[i] = entry.mass[i];
-                intents[i] = entry.intensity[i];
+                intensities[i] = entry.intensity[i];
             }
 
             // The three Lap steps must run in this order. CreateMwi fills the entry's mass and
             // intensity data, CreatePresearch builds the index from that entry, and LibAppend
             // writes both. Any step that fails stops the chain.
-            if(!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, totpeaks, masses, intents))) {
+            if(!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, totpeaks, masses, intensities))) {
                 // Every path disposes the entry and index built here. lap is the caller's open
                 // library, which the caller keeps using for the next entry and closes itself.
                 lapEntry.Dispose();
@@ -430,7 +430,7 @@ namespace LibraryManager.Classes
                 lapEntry.Name = entry.Name;
                 lapEntry.Formula = entry.Formula;
                 lapEntry.Peaks = (short)totpeaks;
-                lapEntry.CasNumber = Convert.ToInt32(entry.CasNumber);
+                lapEntry.CasNumber = entry.CasNumber;
                 lapEntry.NormInts = (short)LONGNORMALIZE;
                 lapEntry.CountedStrings = 2;
                 lapEntry.UserPtr = 0;
@@ -451,15 +451,15 @@ namespace LibraryManager.Classes
                     lheader.Entries = entry.EntryNumber;
                 
                 float[] masses = new float[totpeaks];
-                int[] intents = new int[totpeaks];
+                int[] intensities = new int[totpeaks];
                 for (peakindex = 0; peakindex < totpeaks; peakindex++)
                 {
                     masses[peakindex] = entry.Mass[peakindex];
-                    intents[peakindex] = entry.Intensity[peakindex];
+                    intensities[peakindex] = entry.Intensity[peakindex];
                 }
                 // The peak count comes from lapEntry.Peaks, which was cast to short from
                 // NumberPeaks.
-                if(!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, (int)lapEntry.Peaks,masses, intents))) {
+                if(!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, lapEntry.Peaks,masses, intensities))) {
                     lapEntry.Dispose();
                     lapIndex.Dispose();
                     return false;
@@ -487,13 +487,13 @@ namespace LibraryManager.Classes
         /// <param name="searchIO"></param>
         /// <param name="lap"></param>
         /// <param name="lheader"></param>
-        /// <param name="entry"></param>
+        /// <param name="entryNumber"></param>
         /// <param name="replicates"></param>
         /// <returns></returns>
         public static bool WriteIcisEntryFromNist(ref NISTMSCL2.SEARCH_IO searchIO,
                                                   LAPFileStruct lap,
                                                   ref LAPHeaderStruct lheader,
-                                                  ref  int entry,
+                                                  ref  int entryNumber,
                                                   int replicates)
         {
             LAPIndexStruct lapIndex = new LAPIndexStruct();
@@ -501,7 +501,7 @@ namespace LibraryManager.Classes
             NISTMSCL2.AUX_DATA aux;
             NISTMSCL2.MASS_SPECTRUM ms;
             float[] masses = new float[NISTMSMAXPEAKS];
-            int[] intents = new int[NISTMSMAXPEAKS];
+            int[] intensities = new int[NISTMSMAXPEAKS];
             int writepeaks = 0;
             int maxintensity = 0;
             aux = searchIO.aux_data;
@@ -535,8 +535,7 @@ namespace LibraryManager.Classes
                     lapEntry.FormulaLength=(short)aux.formula.Length;
                     lapEntry.Formula = aux.formula;
                 }
-                // Convert.ToInt32 on the CAS value throws if the value is out of range.
-                lapEntry.CasNumber = Convert.ToInt32(aux.casno);
+                lapEntry.CasNumber = aux.casno;
                 lapIndex.MolWeight = (int)aux.mw;
             }
            
@@ -545,15 +544,15 @@ namespace LibraryManager.Classes
             {
                 peakindex = 0;
                 // The synonyms come one after another, each ended by a null character.
-                string[] temp = searchIO.aux_data.synonyms.Split('\0');
+                string[] synonyms = searchIO.aux_data.synonyms.Split('\0');
                 // Each counted synonym is appended in turn until the next one would bring the
                 // name to 251 characters. For example, a 10-character name plus two 100-character
                 // synonyms is 113 after one append and 216 after two.
                 while (lapEntry.Name.Length < 251)
                 {
-                    if (lapEntry.Name.Length + temp[peakindex].Length >= 251)
+                    if (lapEntry.Name.Length + synonyms[peakindex].Length >= 251)
                         break;
-                    lapEntry.Name += " | " + temp[peakindex];
+                    lapEntry.Name += " | " + synonyms[peakindex];
                     lapEntry.NameLength = (short)lapEntry.Name.Length;
                     peakindex++;
                     if (peakindex >= searchIO.aux_data.num_synonyms)
@@ -584,8 +583,8 @@ namespace LibraryManager.Classes
                     if (ms.mass[peakindex] > 0 &&
                         ms.abund[peakindex] > 0)
                     {
-                        masses[writepeaks] = (float)ms.mass[peakindex];
-                        intents[writepeaks] = (int)ms.abund[peakindex];
+                        masses[writepeaks] = ms.mass[peakindex];
+                        intensities[writepeaks] = (int)ms.abund[peakindex];
                         if ((int)ms.abund[peakindex] > maxintensity)
                             maxintensity = (int)ms.abund[peakindex];
                         writepeaks++;
@@ -597,8 +596,8 @@ namespace LibraryManager.Classes
             // reorganize the peaks
             
             if (lheader!=null)
-                lheader.Entries = entry;
-            if (!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, writepeaks, masses, intents)))
+                lheader.Entries = entryNumber;
+            if (!Convert.ToBoolean(Lap.CreateMwi(ref lapEntry, writepeaks, masses, intensities)))
             {
                 lapEntry.Dispose();
                 lapIndex.Dispose();
@@ -638,8 +637,8 @@ namespace LibraryManager.Classes
                 {
                     NISTMSCL2.RECLOC readloc = searchIO.aux_data.rep_locs[peakindex];
                     Utilities.ReadNISTEntry(ref searchIO, readloc);
-                    WriteIcisEntryFromNist(ref searchIO, lap, ref lheader, ref entry, 0);
-                    entry++;
+                    WriteIcisEntryFromNist(ref searchIO, lap, ref lheader, ref entryNumber, 0);
+                    entryNumber++;
                 }
             }
             lapEntry.Dispose();
@@ -676,7 +675,7 @@ namespace LibraryManager.Classes
                 for (i = 0; i < totalpeaks; i++)
                 {
                     lpmasses[i] = new MassListStruct();
-                    lpmasses[i].Mass = (float)entry.mass[i];
+                    lpmasses[i].Mass = entry.mass[i];
                     lpmasses[i].Intensity = entry.intensity[i];
                 }
                 try
@@ -704,7 +703,7 @@ namespace LibraryManager.Classes
                 }                    
                
                 // The entry counts as written only when the put succeeds.
-                success = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE);
+                success = (MLap.PutMasslabEntry(ref id, lent, 0) == TRUE);
                 lent.Dispose();
             }
             return success;
@@ -738,18 +737,18 @@ namespace LibraryManager.Classes
                 short abund,mass;
                 lent.Weight = 0;
                 lent.CasNumber = 0;
-                string temp = entry.Formula;
-                if (!String.IsNullOrEmpty(temp))
+                string formula = entry.Formula;
+                if (!String.IsNullOrEmpty(formula))
                 {
                     // strip the formula of all '.' characters
                     StringBuilder bldr;
                     lent.Formula = "";
                     bldr =new StringBuilder();
-                    for (int i = 0; i < temp.Length; i++)
+                    for (int i = 0; i < formula.Length; i++)
                     {
-                        if (temp[i] != '.')
+                        if (formula[i] != '.')
                         {
-                            bldr.Append(temp[i]);
+                            bldr.Append(formula[i]);
                         }
                     }
                     lent.Formula = bldr.ToString();
@@ -778,7 +777,7 @@ namespace LibraryManager.Classes
                     mass = entry.GetMasses(i);
                     sqabund = (float)abund * (float)abund / (float)mass;
                     lpmasses[i] = new MassListStruct();
-                    lpmasses[i].Mass = (float)mass;
+                    lpmasses[i].Mass = mass;
                     lpmasses[i].Intensity = (int)(100d * sqabund/maxpeak);
                 }
                 try
@@ -802,7 +801,7 @@ namespace LibraryManager.Classes
                     throw new Exception("Memory Allocation Error");
                 }
                 // A failed PutMasslabEntry resets succ, so the entry is not counted as written.
-                succ = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE) ? 1 : 0;
+                succ = (MLap.PutMasslabEntry(ref id, lent, 0) == TRUE) ? 1 : 0;
                 lent.Dispose();
             }
             return succ;
@@ -838,7 +837,7 @@ namespace LibraryManager.Classes
                 for (int i = 0; i < totalpeaks; i++)
                 {
                     lpmasses[i] = new MassListStruct();
-                    lpmasses[i].Mass = (float)ms.mass[i];
+                    lpmasses[i].Mass = ms.mass[i];
                     lpmasses[i].Intensity = (int)ms.abund[i];
                 }
                 try
@@ -861,7 +860,7 @@ namespace LibraryManager.Classes
                 }
 
                 // As in WriteMasslabEntryFromIcis, a failed put returns 0.
-                succ = (MLap.PutMasslabEntry(ref id, lent, (int)0) == TRUE) ? 1 : 0;
+                succ = (MLap.PutMasslabEntry(ref id, lent, 0) == TRUE) ? 1 : 0;
                 lent.Dispose();
             }
             return succ;           
@@ -955,8 +954,8 @@ namespace LibraryManager.Classes
                               (float)mass;
                     maxpeak = Math.Max(sqabund,maxpeak);
                     MIList mi = new MIList();
-                    mi.Mass = (int)mass;
-                    mi.Intens = (int)abund;
+                    mi.Mass = mass;
+                    mi.Intens = abund;
                     mylist.Add(mi);
                 }
 
@@ -964,31 +963,30 @@ namespace LibraryManager.Classes
                // Sorts the the peaks before calling nist;
                 mylist.Sort(SortByMasses);
 
-                int index2;
-                for (index2=0;index2<totalpeaks;index2++)
+                int peakindex;
+                for (peakindex=0;peakindex<totalpeaks;peakindex++)
                 {
-                    MIList thelist = mylist[index2];
                     // The weight is recomputed from the sorted list, so each abundance still
                     // belongs to its own mass. The largest weight maps to 999; for example, 200
                     // and 50 become 999 and 249.
-                    sqabund = (float)thelist.Intens *
-                            (float)mylist[index2].Intens /
-                            (float)mylist[index2].Mass;
-                    pio.userms.mass[index2] = (uint)mylist[index2].Mass;
-                    pio.userms.abund[index2] = (uint)(999d * sqabund/maxpeak);
+                    sqabund = (float)mylist[peakindex].Intens *
+                            (float)mylist[peakindex].Intens /
+                            (float)mylist[peakindex].Mass;
+                    pio.userms.mass[peakindex] = (uint)mylist[peakindex].Mass;
+                    pio.userms.abund[peakindex] = (uint)(999d * sqabund/maxpeak);
                 }
-                string tempf = entry.Formula;
-                if (!String.IsNullOrEmpty(tempf))
+                string formula = entry.Formula;
+                if (!String.IsNullOrEmpty(formula))
                 {
                     // strip the formula of all '.' characters
                     StringBuilder bldr;
                     pio.aux_data.formula = "";
                     bldr = new StringBuilder();
-                    for (x = 0; x < tempf.Length; x++)
+                    for (x = 0; x < formula.Length; x++)
                     {
-                        if (tempf[x] != '.')
+                        if (formula[x] != '.')
                         {
-                            bldr.Append(tempf[x]);
+                            bldr.Append(formula[x]);
                         }
                     }
                     pio.aux_data.formula = bldr.ToString();
@@ -999,7 +997,7 @@ namespace LibraryManager.Classes
                 {
                     pio.aux_data.mw = (uint)index.MolWeight;
                 }
-                pio.aux_data.casno = (int)entry.CasNumber;
+                pio.aux_data.casno = entry.CasNumber;
                 pio.aux_data.specno = 0;
                 // do the search
 
@@ -1033,15 +1031,15 @@ namespace LibraryManager.Classes
                 if (lapEntry != null)
                 {
                     short numberPeaks = lapEntry.Peaks;
-                    MIList listPeaks;
+                    MIList peak;
 
                     // Write the Database Peaks to the listObject.
                     for (int a = 0; a < numberPeaks; a++)
                     {
-                        listPeaks = new MIList();
-                        listPeaks.Mass = lapEntry.GetMasses(a);
-                        listPeaks.Intens = lapEntry.GetIntensities(a);                        
-                        listObject.Add(listPeaks);
+                        peak = new MIList();
+                        peak.Mass = lapEntry.GetMasses(a);
+                        peak.Intens = lapEntry.GetIntensities(a);                        
+                        listObject.Add(peak);
                     }
 
                     // Sorts the the peaks before calling NIST;
@@ -1059,18 +1057,18 @@ namespace LibraryManager.Classes
                     }
 
                     // Get all the Database Formula Characters for the Search Object.
-                    string tempf = lapEntry.Formula;
-                    if (!String.IsNullOrEmpty(tempf))
+                    string formula = lapEntry.Formula;
+                    if (!String.IsNullOrEmpty(formula))
                     {
                         // Strip the Formula of all '.' characters
                         StringBuilder theBuilder;
                         objectSearchIO.aux_data.formula = "";
                         theBuilder = new StringBuilder();
-                        for (int a = 0; a < tempf.Length; a++)
+                        for (int a = 0; a < formula.Length; a++)
                         {
-                            if (tempf[a] != '.')
+                            if (formula[a] != '.')
                             {
-                                theBuilder.Append(tempf[a]);
+                                theBuilder.Append(formula[a]);
                             }
                         }
                         // Save them off to the Search Object.
