@@ -45,7 +45,7 @@ namespace LibraryManager
         /// <returns></returns>
         public bool OperationAllowed(int id, bool showWarning, ref string baseKey, SecurityCheck secCheck, string eventType, string comment)
         {
-            bool sAllowed = true;
+            bool allowed = true;
 
             try
             {
@@ -54,12 +54,12 @@ namespace LibraryManager
                 switch (id)
                 {
                     case 0:    // no such control id, ok to run
-                        sAllowed = true;
+                        allowed = true;
                         break;
                     case ID_RUN_APP_ALLOWED:
-                        sAllowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
+                        allowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
 
-                        if (sAllowed == false)
+                        if (allowed == false)
                         {
                             if (showWarning && illegalAccessWarningFlag == false)
                             {
@@ -72,9 +72,9 @@ namespace LibraryManager
                         }
                         break;
                     case IDC_CONVERT_BUTTON:
-                        sAllowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
+                        allowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
 
-                        if (sAllowed == false)
+                        if (allowed == false)
                         {
                             if (showWarning && illegalAccessWarningFlag == false)
                             {
@@ -86,9 +86,9 @@ namespace LibraryManager
                         }
                         break;
                     case IDD_DATASETLISTDLG:
-                        sAllowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
+                        allowed = IdCheckForUser(id, illegalAccessWarningFlag, ref secCheck, eventType, comment);
 
-                        if (sAllowed == false)
+                        if (allowed == false)
                         {
                             if (showWarning && illegalAccessWarningFlag == false)
                             {
@@ -110,7 +110,7 @@ namespace LibraryManager
                 System.Environment.Exit(0);
             }
 
-            return sAllowed;
+            return allowed;
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace LibraryManager
             //  a message to invalid users, right now it's just buggish.
 
             // make sure it is running in security process
-            WindowsImpersonationContext id = WindowsIdentity.Impersonate(IntPtr.Zero);
+            WindowsImpersonationContext impersonationContext = WindowsIdentity.Impersonate(IntPtr.Zero);
 
             try
             {
@@ -148,20 +148,20 @@ namespace LibraryManager
                 
                 if( baseRegKey != null )
                 {
-                    if (baseRegKey.GetValue(Convert.ToString("Use Security Warnings")) == null)
-                        baseRegKey.SetValue(Convert.ToString("Use Security Warnings"), (int)value);
+                    if (baseRegKey.GetValue("Use Security Warnings") == null)
+                        baseRegKey.SetValue("Use Security Warnings", value);
                     else
-                        baseRegKey.GetValue(Convert.ToString("Use Security Warnings"), value);
+                        baseRegKey.GetValue("Use Security Warnings", value);
                 }
 
                 Configured = true;
   
-                id.Undo();  // escape back out of impersonation
+                impersonationContext.Undo();  // escape back out of impersonation
             }
             catch(LibraryManagerException fe)
             {
                 Configured = false;
-                id.Undo();  // escape back out of impersonation
+                impersonationContext.Undo();  // escape back out of impersonation
 
                 // Log LibraryManager Errors
                 LibraryManagerHelper.LogErrors("Authorization.cs", "UseSecurityWarnings", fe.StackTrace);

@@ -41,7 +41,7 @@ namespace LibraryManager
         private string m_sWorkstationName					= String.Empty;
         private string m_sApplicationName					= String.Empty;
 
-        private const string ReleaseDataInRegistry			= "ReleaseDateStr";
+        private const string ReleaseDateInRegistry			= "ReleaseDateStr";
         private const string BuildVersionInRegistry			= "Build Version";
         private const int AboutId							= 0x0100;
         private const int WM_SYSCOMMAND						= 0x0112;
@@ -256,10 +256,10 @@ namespace LibraryManager
             try
             {
                 bool useWarnings = this.objAuthorization.UseSecurityWarnings("Library Manager");
-                bool isForbidden = this.objAuthorization.IsTheControlForbidden(Convert.ToInt32(IDC_ADD_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                bool isForbidden = this.objAuthorization.IsTheControlForbidden(IDC_ADD_BUTTON, ref objSecurityCheck);
                 if (isForbidden && !useWarnings)
                 {
-                    bool isHidden = this.objAuthorization.IsTheControlHidden(Convert.ToInt32(IDC_ADD_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                    bool isHidden = this.objAuthorization.IsTheControlHidden(IDC_ADD_BUTTON, ref objSecurityCheck);
                     if (isHidden)
                     {
                         this.btnAdd.Visible = false;
@@ -270,10 +270,10 @@ namespace LibraryManager
                     }
                 }
 
-                isForbidden = this.objAuthorization.IsTheControlForbidden(Convert.ToInt32(IDC_DELETE_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                isForbidden = this.objAuthorization.IsTheControlForbidden(IDC_DELETE_BUTTON, ref objSecurityCheck);
                 if (isForbidden && !useWarnings)
                 {
-                    bool isHidden = this.objAuthorization.IsTheControlHidden(Convert.ToInt32(IDC_DELETE_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                    bool isHidden = this.objAuthorization.IsTheControlHidden(IDC_DELETE_BUTTON, ref objSecurityCheck);
                     if (isHidden)
                     {
                         this.btnDelete.Visible = false;
@@ -284,10 +284,10 @@ namespace LibraryManager
                     }
                 }
 
-                isForbidden = this.objAuthorization.IsTheControlForbidden(Convert.ToInt32(IDC_ARCHIVE_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                isForbidden = this.objAuthorization.IsTheControlForbidden(IDC_ARCHIVE_BUTTON, ref objSecurityCheck);
                 if (isForbidden && !useWarnings)
                 {
-                    bool isHidden = this.objAuthorization.IsTheControlHidden(Convert.ToInt32(IDC_ARCHIVE_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                    bool isHidden = this.objAuthorization.IsTheControlHidden(IDC_ARCHIVE_BUTTON, ref objSecurityCheck);
                     if (isHidden)
                     {
                         this.btnArchive.Visible = false;
@@ -298,10 +298,10 @@ namespace LibraryManager
                     }
                 }
 
-                isForbidden = this.objAuthorization.IsTheControlForbidden(Convert.ToInt32(IDC_CONVERT_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                isForbidden = this.objAuthorization.IsTheControlForbidden(IDC_CONVERT_BUTTON, ref objSecurityCheck);
                 if (isForbidden && !useWarnings)
                 {
-                    bool isHidden = this.objAuthorization.IsTheControlHidden(Convert.ToInt32(IDC_CONVERT_BUTTON, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                    bool isHidden = this.objAuthorization.IsTheControlHidden(IDC_CONVERT_BUTTON, ref objSecurityCheck);
                     if (isHidden)
                     {
                         this.btnConvert.Visible = false;
@@ -332,7 +332,7 @@ namespace LibraryManager
             SystemMenu.FormInstance = this;
             m_SystemMenu = SystemMenu.FromForm();
             m_SystemMenu.AppendSeparator();
-            m_SystemMenu.AppendMenu((int)AboutId, "About Northwind Foundation Library Manager...");
+            m_SystemMenu.AppendMenu(AboutId, "About Northwind Foundation Library Manager...");
             formLoad = true;
 
 
@@ -403,12 +403,12 @@ namespace LibraryManager
                 {
                     FormAboutBox popup = new FormAboutBox(AboutDialogBackground.Plain, "Library Manager", AboutDialogButtons.Close);
 
-                    RegistryKey AmKey = PlatformRegistry.GetLocalMachineRegistryKey(AuditingLocalMachineRegistryKey.Audit, RegistryKeyPermissionCheck.ReadSubTree);
-                    if (AmKey != null)
+                    RegistryKey auditKey = PlatformRegistry.GetLocalMachineRegistryKey(AuditingLocalMachineRegistryKey.Audit, RegistryKeyPermissionCheck.ReadSubTree);
+                    if (auditKey != null)
                     {
-                        popup.Version = (string)AmKey.GetValue(BuildVersionInRegistry);
-                        popup.BuildData = (string)AmKey.GetValue(ReleaseDataInRegistry);
-                        AmKey.Close();
+                        popup.Version = (string)auditKey.GetValue(BuildVersionInRegistry);
+                        popup.BuildData = (string)auditKey.GetValue(ReleaseDateInRegistry);
+                        auditKey.Close();
                     }
                     popup.ShowDialog();
                 }
@@ -429,31 +429,31 @@ namespace LibraryManager
 
         /// <summary>
         /// Runs only when the auditing Files key can be opened for read and write. Closing the
-        /// dataset dialog through its Closed state also closes this form.
+        /// dataset dialog through its ExitClicked state also closes this form.
         /// </summary>
         void ShowDatasetDialog()
         {
             if (IsConfigured())
             {
                 bool useWarnings = objAuthorization.UseSecurityWarnings(m_sApplicationName);
-                if (!objAuthorization.IdCheckForUser(Convert.ToInt32(ID_DATASET_SELECTION, CultureInfo.CurrentCulture), useWarnings, ref objSecurityCheck, "Authorize Add", string.Empty))
+                if (!objAuthorization.IdCheckForUser(ID_DATASET_SELECTION, useWarnings, ref objSecurityCheck, "Authorize Add", string.Empty))
                 {
                     return;
                 }
 
                 FormDataSetListDialog objDatasetListDialog = new FormDataSetListDialog();
-                bool isForbidden = objAuthorization.IsTheControlForbidden(Convert.ToInt32(ID_DATASET_NEW, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                bool isForbidden = objAuthorization.IsTheControlForbidden(ID_DATASET_NEW, ref objSecurityCheck);
                 // The New button is hidden only when it is forbidden, warnings are off, and the
                 // configuration marks it as hidden.
                 if (isForbidden && !useWarnings)
                 {
-                    objDatasetListDialog.HideNewButton = objAuthorization.IsTheControlHidden(Convert.ToInt32(ID_DATASET_NEW, CultureInfo.CurrentCulture), ref objSecurityCheck);
+                    objDatasetListDialog.HideNewButton = objAuthorization.IsTheControlHidden(ID_DATASET_NEW, ref objSecurityCheck);
                 }
 
                 objDatasetListDialog.ShowDialog();
                
 
-                if (objDatasetListDialog.Closed)
+                if (objDatasetListDialog.ExitClicked)
                 {
                     Close();
                     return;
@@ -472,8 +472,8 @@ namespace LibraryManager
         {
             if(this.InvokeRequired)
             {
-                SendDataToParentDelegate updatechatbox = new SendDataToParentDelegate(SendDataToParent);
-                this.BeginInvoke(updatechatbox, new object[] { formCaption });
+                SendDataToParentDelegate sendDataToParent = new SendDataToParentDelegate(SendDataToParent);
+                this.BeginInvoke(sendDataToParent, new object[] { formCaption });
                 return;
             }
             this.Text += formCaption;
@@ -521,16 +521,16 @@ namespace LibraryManager
         private void btnAdd_Click(object sender, EventArgs e)
         {
             bool useWarnings = objAuthorization.UseSecurityWarnings(m_sApplicationName);
-            if (!objAuthorization.IdCheckForUser(Convert.ToInt32(IDC_ADD_BUTTON, CultureInfo.CurrentCulture), useWarnings, ref objSecurityCheck, "Authorize Add", string.Empty))
+            if (!objAuthorization.IdCheckForUser(IDC_ADD_BUTTON, useWarnings, ref objSecurityCheck, "Authorize Add", string.Empty))
             {
                 return;
             }
             // Drops thread impersonation before the add dialog touches library files. The context
             // is kept for Exit.
             ctx = System.Security.Principal.WindowsIdentity.Impersonate(IntPtr.Zero);
-            FormAddLibrary lib = new FormAddLibrary();
-            lib.NistPath = this.lib;
-            lib.ShowDialog();
+            FormAddLibrary addLib = new FormAddLibrary();
+            addLib.NistLib = this.lib;
+            addLib.ShowDialog();
             // Reloading creates a new NistLibrary, which also replaces the instance handed to the
             // add dialog.
             this.InitNistList();
@@ -566,8 +566,8 @@ namespace LibraryManager
             delLib.ShowDialog();
 
             // The list is reloaded on both paths. A history entry is written only when the dialog
-            // reports IsClosed and a deleted file name.
-            if (delLib.IsClosed)
+            // reports DeleteConfirmed and a deleted file name.
+            if (delLib.DeleteConfirmed)
             {
                 this.InitNistList();
                 NistList.Refresh();
@@ -623,7 +623,7 @@ namespace LibraryManager
                 // and m_TargetType and set the dependent controls. The order matters: source
                 // first, then target.
                 cmbSourceType.SelectedIndex = 0;
-                cmbTargetType.SelectedIndex = 3;
+                cmbTargetType.SelectedIndex = (int)LibraryManagerHelper.TargetLibraryType.NIST_TYPE;
 
                 toolTip1.SetToolTip(cmbSourceType, LibraryManagerRespource.IDS_TOOLTIP_SOURCE_TYPE);
                 toolTip1.SetToolTip(txtSourceLib, LibraryManagerRespource.IDS_TOOLTIP_SOURCE_EDIT);
@@ -821,7 +821,7 @@ namespace LibraryManager
             try
             {
                 bool useWarnings = objAuthorization.UseSecurityWarnings(m_sApplicationName);
-                if (!objAuthorization.IdCheckForUser(Convert.ToInt32(IDC_CONVERT_BUTTON, CultureInfo.CurrentCulture), useWarnings, ref objSecurityCheck, "Authorize Convert", string.Empty))
+                if (!objAuthorization.IdCheckForUser(IDC_CONVERT_BUTTON, useWarnings, ref objSecurityCheck, "Authorize Convert", string.Empty))
                 {
                     return;
                 }
@@ -878,7 +878,7 @@ namespace LibraryManager
                 }
 
                 // The install flag is sent only for NIST targets. Every other target gets 0.
-                cp.InstallAction = (short)0;
+                cp.InstallAction = 0;
                 if (m_TargetType == (int)LibraryManagerHelper.TargetLibraryType.NIST_TYPE)
                     cp.InstallAction = Convert.ToInt16(chiInstallNist.Checked);
 
@@ -890,7 +890,7 @@ namespace LibraryManager
                 if (rdButtonCreate.Checked)
                     cp.ActionMode = (short)ConvertGlobals.ActionType.ACTION_NEW;
                 else
-                    cp.ActionMode = (short)ConvertGlobals.ActionType.ACTION_APPEND; ;
+                    cp.ActionMode = (short)ConvertGlobals.ActionType.ACTION_APPEND;
 
                 cp = GetEntries(cp);
 
@@ -1010,11 +1010,11 @@ namespace LibraryManager
 
             if (strs != null)
             {
-                for (int substr = 0; substr < strs.Length; substr++)
+                for (int pieceIndex = 0; pieceIndex < strs.Length; pieceIndex++)
                 {
                     // An empty piece comes from a leading '-' or a doubled '-'. A second empty
                     // piece in a row stops parsing and keeps whatever numbers were already read.
-                    if (String.IsNullOrEmpty(strs[substr]))
+                    if (String.IsNullOrEmpty(strs[pieceIndex]))
                     {
                         if (negative)
                             break;
@@ -1024,11 +1024,11 @@ namespace LibraryManager
                     else
                     {
                         int entry = 0;
-                        char[] first = strs[substr].ToCharArray();
+                        char[] pieceChars = strs[pieceIndex].ToCharArray();
 
-                        if (first.Length > 0)
+                        if (pieceChars.Length > 0)
                         {
-                            string strEnt = GetEntry(first);
+                            string strEnt = GetEntry(pieceChars);
                             // GetEntry returns "" when the piece does not start with a digit, so
                             // "a5-9" fails here. The pair FirstEntry 0 and LastEntry -10 is what
                             // this method returns for text it cannot read.
@@ -1060,8 +1060,8 @@ namespace LibraryManager
                 }
             }
 
-            cp.FirstEntry = Convert.ToInt32(mark[0]);
-            cp.LastEntry = Convert.ToInt32(mark[1]);
+            cp.FirstEntry = mark[0];
+            cp.LastEntry = mark[1];
 
             return cp;
         }
@@ -1245,20 +1245,20 @@ namespace LibraryManager
         /// The caller must pass a non-empty array, because element 0 is read without a length
         /// check.
         /// </summary>
-        private static string GetEntry(char[] firstDigit)
+        private static string GetEntry(char[] chars)
         {
-            StringBuilder fch = new StringBuilder();
+            StringBuilder digits = new StringBuilder();
             
-            if (IsNumeric(firstDigit[0]))
+            if (IsNumeric(chars[0]))
             {
-                for (int i = 0; i < firstDigit.Length; i++)
+                for (int i = 0; i < chars.Length; i++)
                 {
-                    if (!IsNumeric(firstDigit[i])) break;
+                    if (!IsNumeric(chars[i])) break;
 
-                    fch.Append(firstDigit[i]);
+                    digits.Append(chars[i]);
                 }
 
-                return fch.ToString();
+                return digits.ToString();
             }
             return "";
         }//..END GetEntry
@@ -1296,7 +1296,7 @@ namespace LibraryManager
 
                 System.Array.Clear(arr, 0, arr.Length);
                 //combo 1 source
-                STT_UI user;
+                STT_UI auditField;
                 // Target type and path are read before GetTargetComboValue re-selects the target
                 // combo. A change of selection runs cmbTargetType_SelectedIndexChanged, which
                 // clears txtTargetLib, so the saved path is written back below before it is
@@ -1304,105 +1304,105 @@ namespace LibraryManager
                 string targetType = cmbTargetType.Text;
                 string targetLib = txtTargetLib.Text;
                 string comboValue = GetSourceComboValue();
-                user.sItemChanged = "Combo: Source library details / Type";
-                user.sData = comboValue;
-                user.sType = "Modify";
-                arr[0] = user;
+                auditField.sItemChanged = "Combo: Source library details / Type";
+                auditField.sData = comboValue;
+                auditField.sType = "Modify";
+                arr[0] = auditField;
 
                 //edit 1 source
-                user.sItemChanged = "Edit: Source library details / Library";
-                user.sData = txtSourceLib.Text;
-                user.sType = "Edit";
-                arr[1] = user;
+                auditField.sItemChanged = "Edit: Source library details / Library";
+                auditField.sData = txtSourceLib.Text;
+                auditField.sType = "Edit";
+                arr[1] = auditField;
 
                 //edit 2 source
-                user.sItemChanged = "Edit: Source library details / Process entries";
-                user.sData = txtSourceProcessEntries.Text;
-                user.sType = "Edit";
-                arr[2] = user;
+                auditField.sItemChanged = "Edit: Source library details / Process entries";
+                auditField.sData = txtSourceProcessEntries.Text;
+                auditField.sType = "Edit";
+                arr[2] = auditField;
 
                 //combo target
                 comboValue = GetTargetComboValue(targetType);
-                user.sItemChanged = "Combo: Target library details / Type";
-                user.sData = comboValue;
-                user.sType = "Modify";
-                arr[3] = user;
+                auditField.sItemChanged = "Combo: Target library details / Type";
+                auditField.sData = comboValue;
+                auditField.sType = "Modify";
+                arr[3] = auditField;
 
 
                 //edit 1 target
                 txtTargetLib.Text = targetLib;
-                user.sItemChanged = "Edit: Target library details / Library";
-                user.sData = txtTargetLib.Text;
-                user.sType = "Edit";
-                arr[4] = user;
+                auditField.sItemChanged = "Edit: Target library details / Library";
+                auditField.sData = txtTargetLib.Text;
+                auditField.sType = "Edit";
+                arr[4] = auditField;
 
                 //edit 2 target
-                user.sItemChanged = "Edit: Target library details / Title";
-                user.sData = txtTargetTitile.Text;
-                user.sType = "Edit ";
-                arr[5] = user;
+                auditField.sItemChanged = "Edit: Target library details / Title";
+                auditField.sData = txtTargetTitile.Text;
+                auditField.sType = "Edit ";
+                arr[5] = auditField;
 
 
                 //CheckBox 1
-                user.sItemChanged = "Check box: Add the library to the NIST software for use with Xcalibur";
+                auditField.sItemChanged = "Check box: Add the library to the NIST software for use with Xcalibur";
                 if (!chiInstallNist.Checked)
                 {
-                    user.sData = "NO";
+                    auditField.sData = "NO";
                 }
                 else
                 {
-                    user.sData = "Yes";
+                    auditField.sData = "Yes";
                 }
-                user.sType = "Modify";
-                arr[6] = user;
+                auditField.sType = "Modify";
+                arr[6] = auditField;
 
 
                 //radioButton 1
-                user.sItemChanged = "Radio button: Options / Create/Replace";
+                auditField.sItemChanged = "Radio button: Options / Create/Replace";
                 if (!rdButtonCreate.Checked)
                 {
-                    user.sData = "NO";
+                    auditField.sData = "NO";
                 }
                 else
                 {
-                    user.sData = "Yes";
+                    auditField.sData = "Yes";
                 }
-                user.sType = "Modify";
+                auditField.sType = "Modify";
 
-                arr[7] = user;
+                arr[7] = auditField;
 
                 //radioButton 2
-                user.sItemChanged = "Radio button: Options / Append";
+                auditField.sItemChanged = "Radio button: Options / Append";
                 if (!rdButtonAppend.Checked)
                 {
-                    user.sData = "NO";
+                    auditField.sData = "NO";
                 }
                 else
                 {
-                    user.sData = "Yes";
+                    auditField.sData = "Yes";
                 }
-                user.sType = "Modify ";
+                auditField.sType = "Modify ";
 
-                arr[8] = user;
+                arr[8] = auditField;
 
                 //checkbox (replicate entries)
-                user.sItemChanged = "Check box: Include replicate entries from the NIST library in the target library";
+                auditField.sItemChanged = "Check box: Include replicate entries from the NIST library in the target library";
                 if (!chkReplicate.Checked)
                 {
-                    user.sData = "NO";
+                    auditField.sData = "NO";
                 }
                 else
                 {
-                    user.sData = "Yes";
+                    auditField.sData = "Yes";
                 }
-                user.sType = "Modify ";
-                arr[9] = user;
+                auditField.sType = "Modify ";
+                arr[9] = auditField;
 
                 //edit replicate
-                user.sItemChanged = "Edit: Replicate library";
-                user.sData = txtReplicateLibrary.Text;
-                user.sType = "Modify";
-                arr[10] = user;
+                auditField.sItemChanged = "Edit: Replicate library";
+                auditField.sData = txtReplicateLibrary.Text;
+                auditField.sType = "Modify";
+                arr[10] = auditField;
             }
             catch (LibraryManagerException excp)
             {

@@ -54,8 +54,7 @@ namespace LibraryManager
                 return;
             }
 
-            int nStatus = status;
-            switch (nStatus)
+            switch (status)
             {
                 case (int)ConvertMethods.StatusType.PROGRESSBAR:
                     // The label changes only for a non-empty message with percent in 0..100. A
@@ -204,16 +203,16 @@ namespace LibraryManager
                         // Each composite case rewrites Direction before each leg. After it
                         // returns, m_convertparms no longer holds the direction the caller asked
                         // for.
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.IcisToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.IcisToNist;
                         ConvertToNistType.ConvertFromIcisToNist(m_convertparms);
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToAutoMass;
+                        m_convertparms.Direction = ConvertMethods.Direction.NistToAutoMass;
                         ConvertFromNistType.ConvertFromNistToAutoMass(m_convertparms);
                         break;
 
                     case (Int32)ConvertMethods.Direction.MasslabToAutoMass:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.MasslabToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.MasslabToNist;
                         ConvertToNistType.ConvertFromMasslabToNist(m_convertparms);
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToAutoMass;
+                        m_convertparms.Direction = ConvertMethods.Direction.NistToAutoMass;
                         ConvertFromNistType.ConvertFromNistToAutoMass(m_convertparms);
                         break;
 
@@ -222,36 +221,36 @@ namespace LibraryManager
                         break;
 
                     case (Int32)ConvertMethods.Direction.AndiToAutoMass:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.AndiToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.AndiToNist;
                         ConvertToNistType.ConvertFromAndiToNist(m_convertparms);
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToAutoMass;
+                        m_convertparms.Direction = ConvertMethods.Direction.NistToAutoMass;
                         ConvertFromNistType.ConvertFromNistToAutoMass(m_convertparms);
                         break;
 
                     case (Int32)ConvertMethods.Direction.AutoMassToNist:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.AutoMassToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.AutoMassToNist;
                         // This is the only branch that hands the hosted ActiveX control to a
                         // conversion routine.
                         ConvertToNistType.ConvertFromAutoMassToNist(m_convertparms, axAmPrivateLibrary);
                         break;
 
                     case (Int32)ConvertMethods.Direction.AutoMassToIcis:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.AutoMassToNist;
-						m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToIcis;
+                        m_convertparms.Direction = ConvertMethods.Direction.AutoMassToNist;
+						m_convertparms.Direction = ConvertMethods.Direction.NistToIcis;
 
                         ConvertFromNistType.ConvertFromNistToIcis(m_convertparms);
                         break;
 
                     case (Int32)ConvertMethods.Direction.AutoMassToAndi:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.AutoMassToNist;
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToAndi;
+                        m_convertparms.Direction = ConvertMethods.Direction.AutoMassToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.NistToAndi;
                         
                         ConvertFromNistType.ConvertFromNistToAndi(m_convertparms);
 					    break;
 
                     case (Int32)ConvertMethods.Direction.AutoMassToMasslab:
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.AutoMassToNist;
-                        m_convertparms.Direction = (ConvertMethods.Direction)ConvertMethods.Direction.NistToMasslab;
+                        m_convertparms.Direction = ConvertMethods.Direction.AutoMassToNist;
+                        m_convertparms.Direction = ConvertMethods.Direction.NistToMasslab;
                         
                         ConvertFromNistType.ConvertFromNistToMasslab(m_convertparms);
                         break;
@@ -267,8 +266,8 @@ namespace LibraryManager
             {
 				// Ensure that if our convert procedure fails, we provide a descriptive 
 				// error message to the Conversion Status progress bar.
-                LibraryManager.ConvertMethods.utilities.AddListString(1, "ERROR: Conversion Incomplete.", 0.0f);
-                LibraryManager.ConvertMethods.utilities.AddListString(4, "", 0.0f);
+                LibraryManager.ConvertMethods.utilities.AddListString((int)ConvertMethods.StatusType.LISTBOX, "ERROR: Conversion Incomplete.", 0.0f);
+                LibraryManager.ConvertMethods.utilities.AddListString((int)ConvertMethods.StatusType.RESET, "", 0.0f);
              
                 LibraryManagerHelper.LogErrors   ("LibraryConversionStatus", "ConvertThreadProcedure", exception.Message + System.Environment.NewLine + exception.StackTrace);
             }
