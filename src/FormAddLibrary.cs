@@ -10,7 +10,7 @@ namespace LibraryManager
     public partial class FormAddLibrary : Form
     {
         private static string addedString = string.Empty;
-        private NistLibrary nistPath;
+        private NistLibrary nistLib;
 
         public FormAddLibrary()
         {
@@ -30,10 +30,10 @@ namespace LibraryManager
         /// <summary>
         /// The NIST library set the new library is added to.
         /// </summary>
-        public NistLibrary NistPath
+        public NistLibrary NistLib
         {
-            get { return nistPath; }
-            set { nistPath = value; }
+            get { return nistLib; }
+            set { nistLib = value; }
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)
@@ -56,7 +56,7 @@ namespace LibraryManager
             string folder = txtFolder.Text.Trim();
             AddedString = folder;
             int action = rdCopy.Checked ? (int)ConvertMethods.ManagerAction.CopyLibrary : (int)ConvertMethods.ManagerAction.LinkLibrary;
-            new FormFileStatus(folder, action, NistPath).ShowDialog();
+            new FormFileStatus(folder, action, NistLib).ShowDialog();
             Close();
         }
 

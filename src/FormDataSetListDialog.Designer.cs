@@ -104,7 +104,7 @@ namespace LibraryManager
             this.Name = "FormDataSetListDialog";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
-            this.Load += new System.EventHandler(this.frmDatasetListDialog_Load);
+            this.Load += new System.EventHandler(this.FormDataSetListDialog_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
 

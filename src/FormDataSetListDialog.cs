@@ -20,7 +20,7 @@ namespace LibraryManager
         /// <summary>
         /// store whether form closed
         /// </summary>
-        private bool isClosed=false;
+        private bool exitClicked=false;
         /// <summary>
         /// to store the study list
         /// </summary>
@@ -42,14 +42,14 @@ namespace LibraryManager
         /// <summary>
         /// get property of Close
         /// </summary>
-        /// <returns>returns the isClose</returns>
-        public bool Closed
+        /// <returns>returns the exitClicked</returns>
+        public bool ExitClicked
         {
             // The dialog has no control box, and only Exit sets this. Closing with OK leaves it
             // false.
             get
             {
-                return isClosed;
+                return exitClicked;
             }
         }
 
@@ -83,7 +83,7 @@ namespace LibraryManager
         /// <param name="e">event arguments</param>
         private void btnExit_Click(object sender, EventArgs e)
         {
-            isClosed = true;
+            exitClicked = true;
             Close();
         }
 
@@ -96,8 +96,8 @@ namespace LibraryManager
         {
             FormNewComment dlgNewComment = new FormNewComment();
             dlgNewComment.ShowDialog();
-            // duplicateFound stays true only when no listed name matches; a match sets it false.
-            bool duplicateFound = true;
+            // isNewName stays true only when no listed name matches; a match sets it false.
+            bool isNewName = true;
             //check it is empty
             if (!(string.IsNullOrEmpty(dlgNewComment.NewComment)))
             {
@@ -109,13 +109,13 @@ namespace LibraryManager
                         // The match ignores case, so "Run A" and "run a" count as the same name.
                         if (String.Equals(dlgNewComment.NewComment, name, StringComparison.OrdinalIgnoreCase))
                         {
-                            duplicateFound = false;
+                            isNewName = false;
                             break;
                         }
                     }
                 }
                 //if duplicate not found 
-                if (duplicateFound)
+                if (isNewName)
                 {
                     //add the new study in the list
                     lstDataSet.Items.Add(dlgNewComment.NewComment);
@@ -142,7 +142,7 @@ namespace LibraryManager
         /// </summary>
         /// <param name="sender">sender of the event</param>
         /// <param name="e">event arguments</param>
-        private void frmDatasetListDialog_Load(object sender, EventArgs e)
+        private void FormDataSetListDialog_Load(object sender, EventArgs e)
         {
             if (HideNewButton)
             {
@@ -152,29 +152,29 @@ namespace LibraryManager
             {
                 btnNew.Visible = true;
             }
-            object[] objArr = null;
+            object[] dataSetNames = null;
             // The list is seeded with one null entry, and element 0 is read back as the name array
             // after the call.
-            list.Add(objArr);
-            Int64 bCount = 0;
+            list.Add(dataSetNames);
+            Int64 dataSetCount = 0;
             
             // The database and helper calls run under the process identity until the Undo below.
             WindowsImpersonationContext wiCtx = WindowsIdentity.Impersonate(IntPtr.Zero);
             //get the study list from database
-            FormLibraryManager.ObjCFRUtility.GetDBDataSetNames(ref bCount, ref list);
+            FormLibraryManager.ObjCFRUtility.GetDBDataSetNames(ref dataSetCount, ref list);
             //typcast to the object array as studylist is object as val
-            objArr = (object[])list[0]; 
+            dataSetNames = (object[])list[0]; 
             //check if list not empty
-            if (objArr != null)
+            if (dataSetNames != null)
             {
                 //loop thru the list
-                for (int iIndex = 0; iIndex < objArr.Length; iIndex++)
+                for (int iIndex = 0; iIndex < dataSetNames.Length; iIndex++)
                 {
                     //add to the study list box
-                    if (!(string.IsNullOrEmpty(objArr[iIndex].ToString().Trim())))
+                    if (!(string.IsNullOrEmpty(dataSetNames[iIndex].ToString().Trim())))
                     {
                         // Blank or whitespace-only names from the database are not listed.
-                        lstDataSet.Items.Add(objArr[iIndex]);
+                        lstDataSet.Items.Add(dataSetNames[iIndex]);
                     }
                 }
             }

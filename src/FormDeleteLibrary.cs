@@ -11,7 +11,7 @@ namespace LibraryManager
     {
         private string libraryFolder = string.Empty;
         private string fullFileName = string.Empty;
-        private bool isClosed;
+        private bool deleteConfirmed;
 
         public FormDeleteLibrary()
         {
@@ -33,9 +33,9 @@ namespace LibraryManager
         /// <summary>
         /// True once the user confirmed the removal, whatever its result.
         /// </summary>
-        public bool IsClosed
+        public bool DeleteConfirmed
         {
-            get { return isClosed; }
+            get { return deleteConfirmed; }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace LibraryManager
         {
             NistLibrary nistLibrary = new NistLibrary();
             string result = nistLibrary.RemoveLibrary(libraryFolder);
-            isClosed = true;
+            deleteConfirmed = true;
             if (result == LibraryManagerRespource.IDS_DELETE_OK)
             {
                 fullFileName = nistLibrary.FullFileName;

@@ -53,7 +53,7 @@ namespace LibraryManager.Tests
                     Assert.Equal(new[] { "Study B", "Study A" }, listed);
                     Assert.Equal("Study B", selected);
                     Assert.Equal(new[] { "Study A", "Study B", "Study C" }, machine.AuditLines("studies.txt"));
-                    Assert.False(dialog.Closed);
+                    Assert.False(dialog.ExitClicked);
                     Assert.Equal("Study C", dialog.DataSetName);
                     Assert.Equal("Study C", LibraryManagerHelper.GetNewDataSetName);
                 }
