@@ -136,19 +136,19 @@ namespace LibraryManager
             m_bArchivedOk = false;
 
             //check if action add and launch library  
-            if (m_Action == 1)
+            if (m_Action == (int)ConvertMethods.ManagerAction.CopyLibrary)
             {
                 //launch the copy thread for each file
                 CopyThreadProcedure();
             }
             //check if action Add
-            else if (m_Action == 2)
+            else if (m_Action == (int)ConvertMethods.ManagerAction.LinkLibrary)
             {   //launch the copy thread for each file
                 // Action 2 runs the same procedure, which branches on m_Action again to link
                 // instead of copy.
                 CopyThreadProcedure();
             } //check if action Archive
-            else if (m_Action == 4)
+            else if (m_Action == (int)ConvertMethods.ManagerAction.ArchiveLibrary)
             {   //launch the Archive thread 
                 // Only actions 1, 2 and 4 do any work; any other value leaves the dialog showing
                 // nothing.
@@ -206,7 +206,7 @@ namespace LibraryManager
                     return;
                 }
                 //if action add launch 
-                if (m_Action == 1)
+                if (m_Action == (int)ConvertMethods.ManagerAction.CopyLibrary)
                 {
                     //build the target path inside the nist folder
                     if (nistLibrary.NISTPATH.EndsWith("\\", StringComparison.CurrentCulture))
@@ -270,7 +270,7 @@ namespace LibraryManager
                     //refresh the cancel button
                     btnCancel.Refresh();
                 }//if action Add
-                else if (m_Action == 2)
+                else if (m_Action == (int)ConvertMethods.ManagerAction.LinkLibrary)
                 {
                     //add the link of the library to list box
                     copyThreadResult = nistLibrary.LinkLibrary(this.m_SourceFolder);
@@ -324,7 +324,7 @@ namespace LibraryManager
             try
             {
             //set the target path
-            string archiveSource = m_TargetFolder;
+            string archiveFolder = m_TargetFolder;
             //check whether the source path is a valid library
             //if yes then perform the operation
             if (nistLibrary.CheckIsNISTLibrary(m_SourceFolder, true) == true)
@@ -345,7 +345,7 @@ namespace LibraryManager
                 if (Directory.Exists(sourceFolder))
                 {
                     //return targetpath
-                    m_TargetFolder=NistLibrary.GetArchiveFileName(m_SourceFolder, archiveSource);
+                    m_TargetFolder=NistLibrary.GetArchiveFileName(m_SourceFolder, archiveFolder);
                     //check if exist
                     if (!(string.IsNullOrEmpty(m_TargetFolder)))
                     {
@@ -358,10 +358,10 @@ namespace LibraryManager
                                 // Only the last segment of the target is checked for characters
                                 // not allowed in a file name, e.g. "E:\Arch\Main*lib" is refused
                                 // for '*'.
-                                int x = m_TargetFolder.LastIndexOf('\\');
-                                if (x != -1)
+                                int lastSeparator = m_TargetFolder.LastIndexOf('\\');
+                                if (lastSeparator != -1)
                                 {
-                                    if (m_TargetFolder.Substring(x + 1).IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
+                                    if (m_TargetFolder.Substring(lastSeparator + 1).IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
                                     {
                                         status = LibraryManager.Resources.LibraryManagerRespource.IDS_FOLDER_CREATE;
                                     }
@@ -576,7 +576,7 @@ namespace LibraryManager
                     string sourceFileName = allFileNames[i].FullName;
                     // Each file keeps its name in the target, e.g. "a.dat" goes to
                     // "E:\Arch\Mainlib\a.dat".
-                    string destinationFileName = destinationPathAndFile + Convert.ToString("\\", CultureInfo.CurrentCulture) + allFileNames[i].Name;
+                    string destinationFileName = destinationPathAndFile + "\\" + allFileNames[i].Name;
                     // An existing file of the same name in the target is overwritten.
                     File.Copy(sourceFileName, destinationFileName, true);
                     // The file count is passed, not a position; SetProgressBar compares it with
@@ -639,18 +639,18 @@ namespace LibraryManager
         /// <summary>
         /// set the progress bar value
         /// </summary>
-        /// <param name="maximumValue1">source file path</param>
-        private void SetProgressBar(int maximumValue1)
+        /// <param name="fileCount">source file path</param>
+        private void SetProgressBar(int fileCount)
         {            
             if (this.InvokeRequired)
             {
                 SetProgressBarDelegate progressBarDelegate = SetProgressBar;
-                this.BeginInvoke(progressBarDelegate, new object[] { maximumValue1 });
+                this.BeginInvoke(progressBarDelegate, new object[] { fileCount });
             }
             else
             {
                 //check if value is increased
-                if (this.prgFileProgress.Value != maximumValue1)
+                if (this.prgFileProgress.Value != fileCount)
                 {
                     //increment by one
                     this.prgFileProgress.Value = this.prgFileProgress.Value + 1;
@@ -658,7 +658,7 @@ namespace LibraryManager
                     prgFileProgress.Refresh();
                     return;
                 }
-                else if (this.prgFileProgress.Value == maximumValue1)
+                else if (this.prgFileProgress.Value == fileCount)
                 {
                     //replace the cancel as dismiss
                     if (System.Convert.ToString("Cancel", CultureInfo.CurrentCulture) == btnCancel.Text)
@@ -669,7 +669,7 @@ namespace LibraryManager
                     lstFileList.Items.Clear();
 
                     // Action 4 reports an archive; every other action reports an add.
-                    if (m_Action == 4)
+                    if (m_Action == (int)ConvertMethods.ManagerAction.ArchiveLibrary)
                     {
                         lstFileList.Items.Add(Resources.LibraryManagerRespource.IDS_ARCHIVE_OK);
                     }
@@ -698,7 +698,7 @@ namespace LibraryManager
             }
             // Only the copy started for actions 1 and 2 is aborted here. An archive copy keeps
             // running until CopyFile reads m_bAbortCopy before its next file.
-            if (m_Action != 4 && m_pCopyThread != null && m_pCopyThread.IsAlive)
+            if (m_Action != (int)ConvertMethods.ManagerAction.ArchiveLibrary && m_pCopyThread != null && m_pCopyThread.IsAlive)
             {
                 m_pCopyThread.Abort();
             }

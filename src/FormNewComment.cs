@@ -75,11 +75,9 @@ namespace LibraryManager
             if (e.KeyChar == '\r')
             {
                 //simulate the btn ok is clicked
-                object objSender = new object();
-                EventArgs eArgs = new EventArgs();
                 // Enter runs the OK handler directly; the handler ignores its sender and
                 // arguments.
-                btnOk_Click(objSender, eArgs);
+                btnOk_Click(new object(), new EventArgs());
             }
         }
         #endregion

@@ -33,7 +33,7 @@ namespace LibraryManager
         public NistLibrary()
         {
             StringBuilder temp = new StringBuilder((int)Max_Path);
-            uint libpath = SafeNativeMethods.GetProfileStringMethod("NISTMS", "WorkDir32", "C:\\NISTMS", temp, Max_Path);
+            SafeNativeMethods.GetProfileStringMethod("NISTMS", "WorkDir32", "C:\\NISTMS", temp, Max_Path);
             m_NistPath = temp.ToString();
 
             // The settings file path is joined without a separator, so it lands inside the work
@@ -92,7 +92,7 @@ namespace LibraryManager
         //Method to detect if a directory is a NIST library
         public bool CheckIsNISTLibrary(string folderName, bool prependPath)
         {      
-            bool check = false;
+            bool isLibrary = false;
             try
             {
                 string filename;
@@ -121,22 +121,22 @@ namespace LibraryManager
                 int nType = NISTMSCL2.SEARCH_IO.GetLibraryType(ref filename, (int)Max_Path);
                 if (nType == 1)
                 {
-                    check = true;
+                    isLibrary = true;
                 }
                 else if (nType == 2)
                 {
-                    check = true;
+                    isLibrary = true;
                 }
                 else if (nType == 4)
                 {
-                    check = true;
+                    isLibrary = true;
                 }
             }
             catch (LibraryManagerException ex)
             {
                 LibraryManagerHelper.DoLogEvent("Library Manager", "NistLibrary.cs", "CheckIsNISTLibrary", ex.StackTrace);
             }
-            return check;
+            return isLibrary;
         }
 
         /// <summary>
@@ -217,14 +217,14 @@ namespace LibraryManager
         }
         public string GetLibraryName(Int32 index)
         {
-            String librName = string.Empty;
+            String libraryName = string.Empty;
             // Any index at or past the end gives an empty name rather than an error.
             if (index < m_LibraryList.Count)
             {
-                librName = m_LibraryList[index].ToString();
-                return librName;
+                libraryName = m_LibraryList[index].ToString();
+                return libraryName;
             }
-            return librName;
+            return libraryName;
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace LibraryManager
         {
             string path;
             string deletePath;
-            bool check = false;
+            bool hasSubfolders = false;
             if(m_NistPath.EndsWith("\\", StringComparison.CurrentCulture))
             {
                 path = m_NistPath + folder;
@@ -459,10 +459,10 @@ namespace LibraryManager
             if (dirArray.Length > 0)
             {
                 //We are not allowed to delete subfolders
-                check = true;
+                hasSubfolders = true;
             }
 
-            if (check)
+            if (hasSubfolders)
             {
                 return LibraryManagerRespource.IDS_SUBFOLDER_EXISTS;
             }
@@ -502,7 +502,7 @@ namespace LibraryManager
         /// </summary>
         public bool UpdateStartUpFile(string libraryName,string action)
         {
-            bool bSuccessInit = false;
+            bool success = false;
             // Create the proxy to Daltelix System Security Service for Auditing.
             CreateProxy();
             string startupFile = m_NistPath + m_startupFileName;
@@ -515,57 +515,57 @@ namespace LibraryManager
                     {
                         // The file is read before it is deleted, because the new contents are
                         // built from the old lines.
-                        List<string> files = ModifyValues(action, libraryName);
-                        if (files == null)
+                        List<string> lines = ModifyValues(action, libraryName);
+                        if (lines == null)
                         {
                             return false;
                         }
                         // The delete goes through the audited security service, so it is recorded
                         // rather than done with File.Delete.
                         Delete(startupFile);
-                        WriteValues(files, libraryName);
+                        WriteValues(lines, libraryName);
                     }
                     else
                     {
                         // With no startup file, the count is taken from the folders found plus one
                         // for the new library.
                         string NoOfLibs = System.Convert.ToString(m_LibraryList.Count + 1);
-                        List<string> fileString = new List<string>();
-                        fileString.Add("[Libraries]");
-                        fileString.Add("LibsCount =" + NoOfLibs);
-                        WriteValues(fileString, libraryName);
+                        List<string> lines = new List<string>();
+                        lines.Add("[Libraries]");
+                        lines.Add("LibsCount =" + NoOfLibs);
+                        WriteValues(lines, libraryName);
                     }
-                    bSuccessInit = true;
+                    success = true;
                 }
                 else
                 {
                     if (File.Exists(startupFile))
                     {
-                        List<string> files = ModifyValues(action, libraryName);
-                        if (files == null)
+                        List<string> lines = ModifyValues(action, libraryName);
+                        if (lines == null)
                         {
                             return false;
                         }
                         Delete(startupFile);
-                        WriteValues(files, String.Empty);
+                        WriteValues(lines, String.Empty);
                     }
                     else
                     {
                         // With no file, the count is the folders found minus one, and no name line
                         // is written.
                         string NoOfLibs = System.Convert.ToString(m_LibraryList.Count - 1);
-                        List<string> fileString = new List<string>();
-                        fileString.Add("[Libraries]");
-                        fileString.Add("LibsCount =" + NoOfLibs);
-                        WriteValues(fileString, String.Empty);
+                        List<string> lines = new List<string>();
+                        lines.Add("[Libraries]");
+                        lines.Add("LibsCount =" + NoOfLibs);
+                        WriteValues(lines, String.Empty);
                     }
-                    bSuccessInit = true;
+                    success = true;
                 }
 
             }
             catch (Exception)
             {
-                bSuccessInit = false;
+                success = false;
             }
             finally
             {
@@ -574,7 +574,7 @@ namespace LibraryManager
                     fs.Close();
                 }
             }
-            return bSuccessInit;
+            return success;
         }   
 
         #region Private Members
