@@ -12,7 +12,7 @@ using Xunit;
 namespace LibraryManager.Tests
 {
     /// <summary>
-    /// The conversions between ICIS, MassLab and ANDI-MS libraries (job 6), each run through the
+    /// The conversions between ICIS, MassLab and ANDI-MS libraries, each run through the
     /// LibraryConversionStatus dialog, and the rules they rest on.
     /// </summary>
     public sealed class ConversionTests : IDisposable
@@ -375,7 +375,7 @@ namespace LibraryManager.Tests
         /// </summary>
         private static double[] Weigh(Spectrum s, double full)
         {
-            float[] weights = s.Ints.Select((a, i) => (float)a * (float)a / (float)s.Masses[i]).ToArray();
+            float[] weights = s.Ints.Select((intensity, i) => (float)intensity * (float)intensity / (float)s.Masses[i]).ToArray();
             return weights.Select(w => full * (double)w / weights.Max()).ToArray();
         }
 

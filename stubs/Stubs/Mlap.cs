@@ -193,8 +193,7 @@ namespace ThermoFisher.Foundation.Mlap
         /// <returns>1</returns>
         public static int ProcessMiPairs(ref MassListStruct[] peaks, int npeaks, int entryNumber, ref LibEntryStruct entry)
         {
-            MassListStruct[] source = peaks;
-            List<MassListStruct> kept = source.Take(npeaks)
+            List<MassListStruct> kept = peaks.Take(npeaks)
                 .OrderByDescending(p => p.Intensity)
                 .ThenBy(p => p.Mass)
                 .Take(LibEntryStruct.Capacity)

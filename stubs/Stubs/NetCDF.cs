@@ -37,7 +37,7 @@ namespace ThermoFisher.Foundation.NetCDF
         private const int NC_MAX_NAME = 256;
         private const int NC_MAX_VAR_DIMS = 1024;
 
-        private static readonly Encoding Text = Encoding.GetEncoding(28591);
+        private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
         #region File
         public static int NcCreate(string path, int cmode, ref int ncid)
@@ -190,7 +190,7 @@ namespace ThermoFisher.Foundation.NetCDF
             status = nc_get_att_text(ncid, varid, name, buffer);
             if (status == NC_NOERR)
             {
-                value = Decode(buffer, Text);
+                value = Decode(buffer, Latin1);
             }
             return status;
         }
@@ -312,7 +312,7 @@ namespace ThermoFisher.Foundation.NetCDF
             int status = nc_get_vara_text(ncid, varid, Sizes(ncid, varid, start, 0), counts, buffer);
             if (status == NC_NOERR)
             {
-                value = Decode(buffer, Text);
+                value = Decode(buffer, Latin1);
             }
             return status;
         }
@@ -331,7 +331,7 @@ namespace ThermoFisher.Foundation.NetCDF
             int status = nc_get_var1_text(ncid, varid, Sizes(ncid, varid, index, 0), buffer);
             if (status == NC_NOERR)
             {
-                value = Decode(buffer, Text);
+                value = Decode(buffer, Latin1);
             }
             return status;
         }
@@ -393,13 +393,13 @@ namespace ThermoFisher.Foundation.NetCDF
         /// <summary>
         /// Reads one value into values[0].
         /// </summary>
-        public static int NcGetVar1Int(int ncid, int varid, int index, int[] value)
+        public static int NcGetVar1Int(int ncid, int varid, int index, int[] values)
         {
-            if ((value == null) || (value.Length < 1))
+            if ((values == null) || (values.Length < 1))
             {
                 return NC_EINVAL;
             }
-            return nc_get_var1_int(ncid, varid, Sizes(ncid, varid, new int[] { index }, 0), value);
+            return nc_get_var1_int(ncid, varid, Sizes(ncid, varid, new int[] { index }, 0), values);
         }
 
         public static int NcGetVar1Long(int ncid, int varid, int index, ref int value)
@@ -665,7 +665,7 @@ namespace ThermoFisher.Foundation.NetCDF
             byte[] bytes = new byte[Math.Max(length, 1)];
             if (!string.IsNullOrEmpty(value))
             {
-                Text.GetBytes(value, 0, Math.Min(value.Length, bytes.Length), bytes, 0);
+                Latin1.GetBytes(value, 0, Math.Min(value.Length, bytes.Length), bytes, 0);
             }
             return bytes;
         }
