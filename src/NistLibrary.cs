@@ -176,7 +176,6 @@ namespace LibraryManager
                             if (!string.IsNullOrEmpty(hostComputerName))
                             {
                                 Ping pinger = new Ping();
-                                PingOptions pinOptions = new PingOptions();
                             
                                 // The 120 ms timeout keeps an unreachable share from stalling the
                                 // listing. Only a timeout clears the result; other non-success
